@@ -1,0 +1,64 @@
+using UnityEngine;
+using System.Collections;
+
+[RequireComponent(typeof(AudioSource))]
+
+public class QuitButton : MonoBehaviour {
+	public GameObject fadePlane;
+	public AudioClip beep;
+	public Texture upTexture;
+	public Texture hoverTexture;
+	
+	bool useMobile;
+	
+	void Start()
+	{
+		useMobile = ManagerValues.useMobile;
+	}
+	
+	void OnMouseEnter()
+	{
+		if(!useMobile)
+			renderer.material.mainTexture = hoverTexture;
+	}
+		
+	void OnMouseExit()
+	{
+		if(!useMobile)
+			renderer.material.mainTexture = upTexture;
+	}
+	
+	void OnEnable()
+	{
+		EasyTouch.On_TouchStart += On_TouchStart;
+	}
+	
+	void OnDisable()
+	{
+		EasyTouch.On_TouchStart -= On_TouchStart;
+	}
+	
+	void OnDestroy()
+	{
+		EasyTouch.On_TouchStart -= On_TouchStart;
+	}
+	
+	public void On_TouchStart(Gesture gesture)
+	{
+		if(gesture.pickObject == gameObject)
+		{
+			StartCoroutine("ButtonTouched");
+		}
+	}
+	
+	IEnumerator ButtonTouched()
+	{
+		if(beep && !ManagerValues.soundsMuted)
+			audio.PlayOneShot(beep);
+		fadePlane.SendMessage("FadingIn");
+		// The hover texture stays on as a pressed look while the fade runs.
+		renderer.material.mainTexture = hoverTexture;
+		yield return new WaitForSeconds(ManagerValues.sceneChangeDelay);
+		Application.Quit();
+	}
+}
