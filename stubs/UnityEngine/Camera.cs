@@ -1,0 +1,83 @@
+// Stand-in for Unity 4's Camera (UnityEngine): written for this project so the game's scripts
+// build and run without Unity. Nothing is drawn; the camera keeps its settings and converts
+// between screen and world for an orthographic view along +z.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// A camera looking along +z with the screen centre at its x,y. Every conversion uses the
+	/// orthographic model, whatever <c>orthographic</c> says, and the camera's rotation is ignored.
+	/// With the default <c>orthographicSize</c> (half the screen height) 1 world unit = 1 pixel.
+	/// </summary>
+	public class Camera : Behaviour
+	{
+		/// <summary>Every camera made so far, pruned of dead ones; <see cref="main"/> reads it.</summary>
+		static readonly List<Camera> all = new List<Camera>();
+
+		static Camera() { Engine.onReset.Add(all.Clear); }
+		public Camera() { all.Add(this); }
+
+		float? size;
+
+		public bool orthographic = true;
+		public float fieldOfView = 60f;
+		public float depth;
+		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
+		public int cullingMask = -1;
+
+		/// <summary>Half the view's height in world units; Screen.height / 2 until a script sets it.</summary>
+		public float orthographicSize
+		{
+			get { return size ?? Screen.height / 2f; }
+			set { size = value; }
+		}
+		public float aspect { get { return Screen.width / (float)Screen.height; } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+
+		/// <summary>The first enabled camera on an active scene object tagged "MainCamera", else the
+		/// first enabled camera on an active scene object.</summary>
+		public static Camera main
+		{
+			get
+			{
+				all.RemoveAll(c => c.destroyed || (c.gameObjectRef != null && c.gameObjectRef.transform.root.gameObject.destroyed));
+				Camera first = null;
+				foreach (Camera c in all)
+				{
+					GameObject go = c.gameObjectRef;
+					if (go == null || !c.enabled || Engine.IsAsset(go) || !go.activeInHierarchy) continue;
+					if (go.CompareTag("MainCamera")) return c;
+					if (first == null) first = c;
+				}
+				return first;
+			}
+		}
+
+		/// <summary>World units per screen pixel.</summary>
+		float unitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+
+		/// <summary>The world point under the screen point; z is the distance in front of the camera.</summary>
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Vector3 cam = transform.position;
+			float u = unitsPerPixel;
+			return new Vector3(cam.x + (position.x - Screen.width / 2f) * u, cam.y + (position.y - Screen.height / 2f) * u, cam.z + position.z);
+		}
+
+		/// <summary>The screen point of a world point; z is its distance in front of the camera.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 cam = transform.position;
+			float u = unitsPerPixel;
+			return new Vector3((position.x - cam.x) / u + Screen.width / 2f, (position.y - cam.y) / u + Screen.height / 2f, position.z - cam.z);
+		}
+
+		/// <summary>A ray from the camera's plane at the screen point, along +z.</summary>
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), Vector3.forward);
+		}
+	}
+}
