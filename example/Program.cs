@@ -44,6 +44,64 @@ public static class Program
 		string level = ManagerValues.currentLevel;
 		Host.RunUntil(() => Application.loadedLevelName == level || Host.Errors().Any(), 5f);
 		Console.WriteLine("Loading " + level + ": " + (Application.loadedLevelName == level ? "loaded" : string.Join("; ", Host.Errors())));
+		if (Application.loadedLevelName == level) PlayLevel(level);
+		foreach (string error in Host.Errors()) Console.WriteLine(error);
+	}
+
+	/// <summary>Drops the first piece where nothing fits, then builds the tree piece by piece and
+	/// touches Next Tree.</summary>
+	static void PlayLevel(string level)
+	{
+		Host.Step(2);
+		Console.WriteLine("Tree needs " + ManagerValues.leavesRequired + " leaves; queue: " + string.Join(", ", Queue()));
+		BranchAttach piece = CurrentPiece();
+		Player.Drop(piece, new Vector2(-400f, 250f));
+		Console.WriteLine("Drop " + Name(piece) + " where nothing fits: " + (AudioController.IsPlaying("Slidewhistle") ? "Slidewhistle, sent home" : "attached"));
+		while (!ManagerValues.treeFinished && (piece = CurrentPiece()) != null)
+		{
+			Vector2? point = Player.DropPoint(piece);
+			if (point == null)
+			{
+				Console.WriteLine("No place fits " + Name(piece));
+				break;
+			}
+			int placed = ManagerValues.numBranchesAdded;
+			Player.Drop(piece, point.Value);
+			Host.RunUntil(() => ManagerValues.numBranchesAdded > placed, 1f);
+			Console.WriteLine("Drop " + Name(piece) + " at (" + point.Value.x.ToString("0") + ", " + point.Value.y.ToString("0") + "): "
+				+ (ManagerValues.numBranchesAdded > placed ? "attached, " + ManagerValues.leafCount.ToString("0.#") + " of " + ManagerValues.leavesRequired + " leaves" : "sent home"));
+			Host.Run(0.8f);
+		}
+		Host.RunUntil(() => ManagerValues.treeFinished, 1f);
+		Console.WriteLine("Tree finished: " + ManagerValues.treeFinished + "; " + level + " saved as completed: "
+			+ (ManagerLevels.completedLevels[int.Parse(level.Substring(9))] && File.Exists(Path.Combine(Application.persistentDataPath, "levelInfo.dat"))));
+		GameObject next = GameObject.Find("ButtonNextTree");
+		Host.RunUntil(() => next.collider.enabled, 5f);
+		Host.Run(1f);
+		Console.WriteLine("Pieces left in the queue: " + Queue().Length + ", health icon shown: " + (GameObject.Find("TreeHealth") != null) + ", Next Tree shown: " + next.renderer.enabled);
+		Touch("ButtonNextTree");
+		Host.RunUntil(() => Application.loadedLevelName != level, 3f);
+		Console.WriteLine("Scene: " + Application.loadedLevelName + " (current level " + ManagerValues.currentLevel + ")");
+	}
+
+	/// <summary>Waits for the piece that can be picked up.</summary>
+	static BranchAttach CurrentPiece()
+	{
+		Host.RunUntil(() => Player.CurrentPiece() != null, 5f);
+		return Player.CurrentPiece();
+	}
+
+	static string Name(BranchAttach piece)
+	{
+		return piece.name.Replace("(Clone)", "") + (piece.connectAngle < 0 ? " (mirrored)" : "");
+	}
+
+	/// <summary>The pieces waiting in the queue, first slot first.</summary>
+	static string[] Queue()
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(BranchAttach)).Cast<BranchAttach>()
+			.Where(p => p.transform.parent != null && p.transform.parent.name == "ParentQue")
+			.OrderBy(p => p.transform.position.y).Select(p => p.name.Replace("(Clone)", "")).ToArray();
 	}
 
 	/// <summary>The opening overlays still showing.</summary>

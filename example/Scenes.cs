@@ -19,6 +19,11 @@ public static class Scenes
 		Host.RegisterScene("MainMenuLogoScreen", MainMenuLogoScreen);
 		Host.RegisterScene("MainMenu", MainMenu);
 		Host.RegisterScene("Levels", Levels);
+		for (int i = 1; i <= 34; i++)
+		{
+			int level = i;
+			Host.RegisterScene("GameLevel" + level.ToString("00"), () => GameLevel(level));
+		}
 	}
 
 	#region Building blocks
@@ -45,12 +50,18 @@ public static class Scenes
 	static GameObject Quad(string name, Vector3 position, Vector2 size, float alpha, bool touchable, Transform parent = null)
 	{
 		GameObject go = Make(name, position, parent);
+		go.AddComponent<MeshRenderer>().sharedMaterial = Tint(name, alpha);
+		if (touchable) go.AddComponent<BoxCollider>().size = new Vector3(size.x, size.y, 1f);
+		return go;
+	}
+
+	/// <summary>A tint-shader material showing the named art at the given alpha.</summary>
+	static Material Tint(string name, float alpha)
+	{
 		var material = new Material(Shader.Find("Particles/Alpha Blended")) { name = name };
 		material.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, alpha));
 		material.mainTexture = Art(name);
-		go.AddComponent<MeshRenderer>().sharedMaterial = material;
-		if (touchable) go.AddComponent<BoxCollider>().size = new Vector3(size.x, size.y, 1f);
-		return go;
+		return material;
 	}
 
 	static void MainCamera()
@@ -153,6 +164,146 @@ public static class Scenes
 		playIcon.fadePlane = fadePlane;
 		playIcon.upTexture = Art("PlayIconUp");
 		playIcon.hoverTexture = Art("PlayIconHover");
+	}
+	#endregion
+
+	#region Game levels
+	/// <summary>Layer of the attachment colliders (BranchAttach casts its connector's ray on it).</summary>
+	public const int ConnectLayer = 10;
+	/// <summary>Layer of the colliders a placed piece shades the plants with.</summary>
+	public const int LightLayer = 9;
+
+	/// <summary>A game level: the tree, the piece queue and its prefabs, the connection
+	/// indicator, the health icon, the victory rays and the Next Tree button. Later levels ask
+	/// for more leaves.</summary>
+	static void GameLevel(int level)
+	{
+		MainCamera();
+		Values(20 + level / 2);
+		Make("ManagerEvents", Vector3.zero).AddComponent<ManagerEvents>();
+		Make("ManagerLevels", Vector3.zero).AddComponent<ManagerLevels>();
+		Make("ManagerLightColliders", Vector3.zero).AddComponent<ManagerLightColliders>();
+		Make("ManagerColors", Vector3.zero).AddComponent<ManagerColors>().branchColor = new Color(0.4f, 0.28f, 0.18f, 0.5f);
+		Tree();
+		Indicator();
+		HealthIcon();
+		var rays = Make("TreeVictoryRays", new Vector3(0f, -80f, 300f)).AddComponent<TreeVictoryRays>();
+		rays.backFace = Quad("VictoryRaysBack", new Vector3(0f, -80f, 300f), new Vector2(700f, 700f), 0.1f, false, rays.transform);
+		rays.frontFace = Quad("VictoryRaysFront", new Vector3(0f, -80f, 299f), new Vector2(700f, 700f), 0.1f, false, rays.transform);
+		var next = Button<NextTreeButton>("ButtonNextTree", new Vector3(380f, -200f, -300f), new Vector2(150f, 80f));
+		next.fadePlane = FadePlane();
+		next.hover = Quad("ButtonNextTreeHover", new Vector3(380f, -200f, -301f), new Vector2(150f, 80f), 0f, false, next.transform);
+		next.sparkles = Make("ButtonNextTreeSparkles", new Vector3(380f, -200f, -302f), next.transform).AddComponent<ParticleSystem>();
+		var queue = Make("ManagerBranches", Vector3.zero).AddComponent<ManagerBranches>();
+		queue.limbs = new[] { Piece("Limb01", "limb", 2, 50, 3, 160f, 0.45f), Piece("Limb02", "limb", 2, 30, 3, 150f, 0.45f) };
+		queue.branches = new[] { Piece("Branch01", "branch02to03B", 3, 20, 2, 110f, 0.6f), Piece("Branch02", "branch04to09", 3, 65, 2, 100f, 0.6f) };
+		queue.sticks = new[] { Piece("Stick01", "stick", 4, 10, 1, 60f, 0.9f), Piece("Stick02", "stick", 4, 70, 1, 60f, 0.9f) };
+		queue.treats = new GameObject[0];
+		queue.tutBranches = new GameObject[0];
+	}
+
+	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in
+	/// front of each side, partly over it, an overlap that only sticks fit (where it covers the
+	/// side, larger pieces reach the side by a second ray). MoveToTreeZaxis puts it at the tree
+	/// depth.</summary>
+	static void Tree()
+	{
+		GameObject tree = Make("Tree", Vector3.zero);
+		tree.AddComponent<TreeSendScale>();
+		tree.AddComponent<MoveToTreeZaxis>();
+		Quad("TreeTrunk", new Vector3(0f, -190f, 0f), new Vector2(60f, 220f), 0.5f, false, tree.transform).AddComponent<BranchColorMatch>();
+		ConnectionColliders top = Connection("TrunkTop", "ConnectColliderEnd", tree.transform, new Vector3(0f, -95f, 0f), 20f, 3);
+		top.isEndPoint = true;
+		top.endPointOffset = new Vector2(0f, 15f);
+		foreach (int side in new[] { 1, -1 })
+		{
+			string hand = side > 0 ? "Right" : "Left";
+			Connection("Trunk" + hand, "Tree", tree.transform, new Vector3(25f * side, -165f, 0f), 15f, 3).colliderPerpendicular = 60f * side;
+			Connection("TrunkOverlap" + hand, "TreeOverlap", tree.transform, new Vector3(25f * side, -145f, -20f), 15f, 1).colliderPerpendicular = 60f * side;
+		}
+	}
+
+	/// <summary>An attachment collider: a sphere on the connect layer with its ConnectionColliders.</summary>
+	static ConnectionColliders Connection(string name, string tag, Transform parent, Vector3 localPosition, float radius, float size)
+	{
+		GameObject go = Make(name, Vector3.zero, parent);
+		go.transform.localPosition = localPosition;
+		go.tag = tag;
+		go.layer = ConnectLayer;
+		go.AddComponent<SphereCollider>().radius = radius;
+		var connection = go.AddComponent<ConnectionColliders>();
+		connection.colliderSize = size;
+		return connection;
+	}
+
+	/// <summary>A queue piece as a prefab, drawn leaning angle degrees right of straight up (a
+	/// flip mirrors it): its connector at the base, a body and a tip collider that take pieces
+	/// one size smaller (sticks take none), a light collider, and its art.</summary>
+	static GameObject Piece(string name, string type, int leaves, int angle, int size, float length, float iconScale)
+	{
+		GameObject piece = Host.Prefab(name);
+		piece.AddComponent<SphereCollider>().radius = 40f;
+		var attach = piece.AddComponent<BranchAttach>();
+		attach.branchType = type;
+		attach.numLeaves = leaves;
+		attach.connectAngle = angle;
+		attach.connectSize = size;
+		attach.iconScaleFactor = iconScale;
+		var along = new Vector3(Mathf.Sin(angle * Mathf.Deg2Rad), Mathf.Cos(angle * Mathf.Deg2Rad), 0f) * length;
+		Quaternion lean = Quaternion.Euler(0f, 0f, -angle);
+		attach.branch = PieceArt(name, piece, lean, new Vector2(20f, length), 0.5f);
+		attach.outline = PieceArt(name + "Outline", piece, lean, new Vector2(26f, length + 6f), 0.5f);
+		attach.shadows = PieceArt(name + "Shadows", piece, lean, new Vector2(40f, length), 0.3f);
+		attach.shadowsQueue = PieceArt(name + "ShadowsQueue", piece, lean, new Vector2(40f, length), 0.3f);
+		attach.glow = PieceArt(name + "Glow", piece, lean, new Vector2(40f, length + 20f), 0f);
+		attach.matBranch = Tint(name + "Placed", 0.5f);
+		attach.matShadows = Tint(name + "ShadowsPlaced", 0.3f);
+		attach.parentConnector = Make("ParentConnector", -along * 0.5f, piece.transform);
+		attach.connectColliders = new GameObject[0];
+		if (size > 1)
+		{
+			ConnectionColliders body = Connection("ConnectBody", "ConnectColliderBody", piece.transform, new Vector3(0f, 0f, 150f), length * 0.12f, size - 1);
+			ConnectionColliders end = Connection("ConnectEnd", "ConnectColliderEnd", piece.transform, along * 0.4f + new Vector3(0f, 0f, 150f), length * 0.1f, size - 1);
+			body.colliderAngle = end.colliderAngle = angle;
+			end.isEndPoint = end.isLocal = true;
+			end.endPointOffset = along * 0.1f;
+			end.limbLengthBonus = ManagerValues.limbLengthBonusStep;
+			attach.connectColliders = new[] { body.gameObject, end.gameObject };
+		}
+		GameObject light = Make("LightCollider", Vector3.zero, piece.transform);
+		light.layer = LightLayer;
+		light.AddComponent<BoxCollider>().size = new Vector3(Mathf.Abs(along.x) + 20f, Mathf.Abs(along.y) + 20f, 1f);
+		attach.lightColliders = new[] { light };
+		return piece;
+	}
+
+	static GameObject PieceArt(string name, GameObject piece, Quaternion lean, Vector2 size, float alpha)
+	{
+		GameObject art = Quad(name, Vector3.zero, size, alpha, false, piece.transform);
+		art.transform.localRotation = lean;
+		return art;
+	}
+
+	/// <summary>The ring that shows where the held piece's connector is, lit while it fits.</summary>
+	static void Indicator()
+	{
+		GameObject positioner = Make("ConnectionPositioner", new Vector3(0f, 0f, -280f));
+		GameObject visual = Quad("ConnectionVisual", new Vector3(0f, 0f, -280f), new Vector2(40f, 40f), 0f, false, positioner.transform);
+		positioner.AddComponent<IndicatorRotation>().visual = visual;
+		var indicator = Make("ManagerIndicator", Vector3.zero).AddComponent<ManagerIndicator>();
+		indicator.connection_Positioner = positioner;
+		indicator.connection_Visual = visual;
+	}
+
+	/// <summary>The tree health icon: a plant revealed by a mask that rises with the leaves, and
+	/// a glow on each gain.</summary>
+	static void HealthIcon()
+	{
+		GameObject icon = Make("TreeHealth", new Vector3(-380f, 40f, -300f));
+		icon.AddComponent<TreeHealthPositioner>();
+		Quad("TreeHealthPlant", new Vector3(-380f, 40f, -301f), new Vector2(90f, 110f), 0.5f, false, icon.transform);
+		Quad("TreeHealthMask", new Vector3(-380f, -15f, -302f), new Vector2(90f, 110f), 0.5f, false, icon.transform).AddComponent<TreeHealthMaskController>();
+		Quad("TreeHealthGlow", new Vector3(-380f, 40f, -303f), new Vector2(110f, 130f), 0f, false, icon.transform).AddComponent<TreeHealthGlow>().maxAlpha = 0.6f;
 	}
 	#endregion
 

@@ -190,6 +190,7 @@ public class BranchAttach : GamePieceAttach
 		EasyTouch.On_Cancel -= On_Cancel; // 5/30/23 - for restoring piece to proper location after app goes into background
 		ManagerEvents.onBirdTouched -= BirdTouched;
 		ManagerEvents.onSlideDown -= OnSlideDown;
+		ManagerEvents.onScrollingStarted -= ScrollingStarted;
 		ManagerEvents.onSwitchHandedness -= SwitchHandedness;
 	}
 	#endregion

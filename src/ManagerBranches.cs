@@ -714,10 +714,10 @@ public class ManagerBranches : MonoBehaviour {
 				createStick(thisPosition);
 			}
 			
-		}else if (stickCount / branchCount > 4f/BranchToStickRatioMultiplier){
+		}else if ((float)stickCount / branchCount > 4f/BranchToStickRatioMultiplier){
 			createBranch(thisPosition);
 			
-		}else if (stickCount / branchCount < 2f/BranchToStickRatioMultiplier) {
+		}else if ((float)stickCount / branchCount < 2f/BranchToStickRatioMultiplier) {
 			createStick(thisPosition);
 			
 		}else {

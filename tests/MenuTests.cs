@@ -65,7 +65,7 @@ public class MenuTests : Game
 		Tap("PlayIconLevels");
 		Host.Run(ManagerValues.sceneChangeDelay + 0.1f);
 		Assert.True(ManagerValues.comingFromLevels);
-		Assert.Contains(Host.Errors(), e => e.Contains("'GameLevel02'"));
+		Assert.Equal("GameLevel02", Application.loadedLevelName);
 	}
 
 	[Fact]
