@@ -25,6 +25,7 @@ public static class Program
 		Console.WriteLine("Scene: " + Application.loadedLevelName);
 		Host.Step();
 		Console.WriteLine("Overlays shown: " + string.Join(", ", Overlays()));
+		Console.WriteLine("Playing: " + string.Join(", ", Playing()));
 		Host.RunUntil(() => Overlays().Length == 0, 15f);
 		Console.WriteLine("Overlays gone after " + Time.time.ToString("0.0") + " s");
 
@@ -32,6 +33,7 @@ public static class Program
 		Host.RunUntil(() => Application.loadedLevelName == "Levels", 5f);
 		Console.WriteLine("Scene: " + Application.loadedLevelName);
 		Host.Step(2);
+		Console.WriteLine("Playing: " + string.Join(", ", Playing()));
 		var buttons = UnityEngine.Object.FindObjectsOfType(typeof(LevelButton)).Cast<LevelButton>().OrderBy(b => b.levelToLoad).ToList();
 		Console.WriteLine("Open levels: " + string.Join(", ", buttons.Select(b => b.levelToLoad.Substring(9))));
 		Console.WriteLine("Completed levels: " + string.Join(", ", Enumerable.Range(1, 34).Where(i => ManagerLevels.completedLevels[i])));
@@ -108,6 +110,12 @@ public static class Program
 	static string[] Overlays()
 	{
 		return new[] { "LogoBackground", "LogoText", "PresentsText", "Splash" }.Where(n => GameObject.Find(n) != null).ToArray();
+	}
+
+	/// <summary>The audio ids playing (music, ambient and sounds of AudioController).</summary>
+	static string[] Playing()
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(AudioObject)).Cast<AudioObject>().Where(a => a.IsPlaying()).Select(a => a.audioID).ToArray();
 	}
 
 	/// <summary>Taps the object as a finger would.</summary>

@@ -24,6 +24,7 @@ public static class Scenes
 			int level = i;
 			Host.RegisterScene("GameLevel" + level.ToString("00"), () => GameLevel(level));
 		}
+		AudioIds();
 	}
 
 	#region Building blocks
@@ -131,6 +132,7 @@ public static class Scenes
 		quit.fadePlane = fadePlane;
 		quit.upTexture = Art("QuitUp");
 		quit.hoverTexture = Art("QuitHover");
+		SoundAndMusic("MenuMusic");
 	}
 
 	/// <summary>The level select: 34 level buttons, the preview with its petal badge and the
@@ -164,6 +166,32 @@ public static class Scenes
 		playIcon.fadePlane = fadePlane;
 		playIcon.upTexture = Art("PlayIconUp");
 		playIcon.hoverTexture = Art("PlayIconHover");
+		SoundAndMusic("MenuMusic");
+	}
+	#endregion
+
+	#region Sound and music
+	/// <summary>The ambient ids loop (music ids do anyway); the others play for the stand-in's
+	/// default length.</summary>
+	static void AudioIds()
+	{
+		AudioController.SetClip("MenuAmbient", 60f, true);
+		AudioController.SetClip("LastLevelAmbient", 60f, true);
+	}
+
+	/// <summary>A scene's sound and music: ManagerSound with the select and attach sounds,
+	/// ManagerMusic playing the music id through its AudioController, and the "MusicPlayer"
+	/// source that ManagerMusicController plays its track on.</summary>
+	static void SoundAndMusic(string music)
+	{
+		var sound = Make("ManagerSound", Vector3.zero).AddComponent<ManagerSound>();
+		sound.soundSelect = AudioClip.Create("SoundSelect", 0.3f);
+		sound.soundAttach = AudioClip.Create("SoundAttach", 0.5f);
+		var manager = Make("ManagerMusic", Vector3.zero).AddComponent<ManagerMusic>();
+		manager.music = music;
+		manager.audioControllerLocal = manager.gameObject.AddComponent<AudioController>();
+		Make("MusicPlayer", Vector3.zero).AddComponent<AudioSource>();
+		Make("ManagerMusicController", Vector3.zero).AddComponent<ManagerMusicController>().musicTrack = AudioClip.Create("MusicTrack", 120f);
 	}
 	#endregion
 

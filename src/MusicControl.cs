@@ -8,12 +8,11 @@ public class MusicControl : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Pauses all audio whenever gameMuted is false and resumes it when true, the reverse of the
-	/// flag's name.
+	/// Pauses all audio while gameMuted is set and resumes it when cleared.
 	/// </summary>
 	void Update ()
 	{
-		if (!ManagerValues.gameMuted)
+		if (ManagerValues.gameMuted)
 		{
 			AudioListener.pause = true;
 		}
