@@ -50,8 +50,8 @@ public static class Program
 		foreach (string error in Host.Errors()) Console.WriteLine(error);
 	}
 
-	/// <summary>Drops the first piece where nothing fits, then builds the tree piece by piece and
-	/// touches Next Tree.</summary>
+	/// <summary>Drops the first piece where nothing fits, then builds the tree piece by piece,
+	/// scrolls the ground and touches Next Tree.</summary>
 	static void PlayLevel(string level)
 	{
 		Host.Step(2);
@@ -77,10 +77,17 @@ public static class Program
 		Host.RunUntil(() => ManagerValues.treeFinished, 1f);
 		Console.WriteLine("Tree finished: " + ManagerValues.treeFinished + "; " + level + " saved as completed: "
 			+ (ManagerLevels.completedLevels[int.Parse(level.Substring(9))] && File.Exists(Path.Combine(Application.persistentDataPath, "levelInfo.dat"))));
+		Host.Run(0.3f);
+		Console.WriteLine("Playing: " + string.Join(", ", Playing()));
 		GameObject next = GameObject.Find("ButtonNextTree");
 		Host.RunUntil(() => next.collider.enabled, 5f);
 		Host.Run(1f);
 		Console.WriteLine("Pieces left in the queue: " + Queue().Length + ", health icon shown: " + (GameObject.Find("TreeHealth") != null) + ", Next Tree shown: " + next.renderer.enabled);
+		Vector2 ground = new Vector2(150f, 520f);
+		Host.Drag(ground, ground - new Vector2(300f, 0f), 30);
+		Console.WriteLine("Drag the ground 300 px left: the camera scrolls to x = " + Camera.main.transform.position.x.ToString("0"));
+		Host.Run(2.5f);
+		Console.WriteLine("Released with the tree finished: the camera is back at x = " + Camera.main.transform.position.x.ToString("0"));
 		Touch("ButtonNextTree");
 		Host.RunUntil(() => Application.loadedLevelName != level, 3f);
 		Console.WriteLine("Scene: " + Application.loadedLevelName + " (current level " + ManagerValues.currentLevel + ")");

@@ -170,7 +170,7 @@ public static class Scenes
 	}
 	#endregion
 
-	#region Sound and music
+	#region Ground, sound and music
 	/// <summary>The ambient ids loop (music ids do anyway); the others play for the stand-in's
 	/// default length.</summary>
 	static void AudioIds()
@@ -192,6 +192,16 @@ public static class Scenes
 		manager.audioControllerLocal = manager.gameObject.AddComponent<AudioController>();
 		Make("MusicPlayer", Vector3.zero).AddComponent<AudioSource>();
 		Make("ManagerMusicController", Vector3.zero).AddComponent<ManagerMusicController>().musicTrack = AudioClip.Create("MusicTrack", 120f);
+	}
+
+	/// <summary>A game level's ground and sound: the environment plane behind everything, whose
+	/// collider takes the drags that scroll the camera; the level's music; MusicControl, which
+	/// pauses the audio while the game is muted.</summary>
+	static void GroundAndSound()
+	{
+		Quad("Ground", new Vector3(0f, 0f, 500f), new Vector2(1400f, 600f), 0.5f, true).AddComponent<GroundScroll>();
+		SoundAndMusic("LevelMusic");
+		Make("MusicControl", Vector3.zero).AddComponent<MusicControl>();
 	}
 	#endregion
 
@@ -228,6 +238,7 @@ public static class Scenes
 		queue.sticks = new[] { Piece("Stick01", "stick", 4, 10, 1, 60f, 0.9f), Piece("Stick02", "stick", 4, 70, 1, 60f, 0.9f) };
 		queue.treats = new GameObject[0];
 		queue.tutBranches = new GameObject[0];
+		GroundAndSound();
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in

@@ -156,7 +156,9 @@ public class iTween
 	static void Add(Tween t) { if (t != null) tweens.Add(t); }
 
 	/// <summary>The tween starts (after its delay): captures where it starts from, replaces a
-	/// running tween of the same kind on the object (values stack freely) and sends onstart.</summary>
+	/// running tween of the same kind on the object (values stack freely) and sends onstart. A
+	/// running tween with the very same arguments is kept and this one dropped instead, as iTween
+	/// does for a tween asked for again every frame.</summary>
 	static void Begin(Tween t)
 	{
 		t.started = true;
@@ -187,8 +189,20 @@ public class iTween
 		}
 		if (t.kind != Kind.Value)
 			foreach (Tween other in tweens.ToArray())
-				if (other != t && other.started && other.target == (object)t.target && Group(other.kind) == Group(t.kind)) Remove(other);
+				if (other != t && other.started && other.target == (object)t.target && Group(other.kind) == Group(t.kind))
+				{
+					if (other.kind == t.kind && Same(other.args, t.args)) { Remove(t); return; }
+					Remove(other);
+				}
 		Callback(t, "onstart", Get(t.args, "onstartparams"));
+	}
+
+	static bool Same(Dictionary<string, object> a, Dictionary<string, object> b)
+	{
+		if (a.Count != b.Count) return false;
+		foreach (KeyValuePair<string, object> e in a)
+			if (!b.TryGetValue(e.Key, out object v) || !Equals(e.Value, v)) return false;
+		return true;
 	}
 
 	static int Group(Kind k)
