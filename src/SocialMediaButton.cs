@@ -152,16 +152,17 @@ public class SocialMediaButton : GenericIcon
 	}
 	
 	/// <summary>
-	/// The collider is set enabled on every frame of the loop, starting on the first.
+	/// Waits out the delay, then turns the collider on.
 	/// </summary>
 	private IEnumerator TurnOnCollider(float delay)
 	{
 		float timer = 0f;
 		while (timer < delay)
 		{
-			yield return this.gameObject.collider.enabled = true;
+			yield return 0;
 			timer += Time.deltaTime;
 		}
+		this.gameObject.collider.enabled = true;
 	}
 	
 	private void PressWait(bool visible)
