@@ -239,6 +239,7 @@ public static class Scenes
 		queue.treats = new GameObject[0];
 		queue.tutBranches = new GameObject[0];
 		GroundAndSound();
+		AfterTree("GameLevel" + level.ToString("00"), next.fadePlane, next.transform);
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in
@@ -343,6 +344,84 @@ public static class Scenes
 		Quad("TreeHealthPlant", new Vector3(-380f, 40f, -301f), new Vector2(90f, 110f), 0.5f, false, icon.transform);
 		Quad("TreeHealthMask", new Vector3(-380f, -15f, -302f), new Vector2(90f, 110f), 0.5f, false, icon.transform).AddComponent<TreeHealthMaskController>();
 		Quad("TreeHealthGlow", new Vector3(-380f, 40f, -303f), new Vector2(110f, 130f), 0f, false, icon.transform).AddComponent<TreeHealthGlow>().maxAlpha = 0.6f;
+	}
+	#endregion
+
+	#region After the tree
+	/// <summary>The levels whose tree earns a treat picture: the ones TreatUnlock lists.</summary>
+	static readonly string[] treatLevels = { "GameLevel05", "GameLevel06", "GameLevel08", "GameLevel09", "GameLevel11", "GameLevel12", "GameLevel14", "GameLevel15", "GameLevel17", "GameLevel18", "GameLevel21", "GameLevel23" };
+
+	/// <summary>What a level shows once its tree is finished: the share buttons with their
+	/// posting controllers, the treat reward on the levels that have one, and on GameLevel03 the
+	/// levels-unlocked panel under the Next Tree button.</summary>
+	static void AfterTree(string level, GameObject fadePlane, Transform nextTree)
+	{
+		ShareButtons();
+		if (System.Array.IndexOf(treatLevels, level) >= 0) TreatReward(fadePlane);
+		if (level == "GameLevel03") LevelsUnlockedPanel(nextTree);
+	}
+
+	/// <summary>The Facebook and Twitter buttons (hidden while a screenshot is taken), their
+	/// controllers and the vignette a touch shows.</summary>
+	static void ShareButtons()
+	{
+		GameObject vignette = Quad("Vignette", new Vector3(0f, 0f, -850f), new Vector2(960f, 600f), 0.5f, false);
+		var facebook = Button<FacebookButton>("FacebookButton", new Vector3(-420f, 250f, -800f), new Vector2(56f, 56f));
+		facebook.vignette = vignette;
+		facebook.FacebookController = Make("FacebookController", Vector3.zero);
+		facebook.FacebookController.AddComponent<MSPFacebookLTBL>();
+		facebook.gameObject.AddComponent<InvisibleDuringPosting>();
+		var twitter = Button<TwitterButton>("TwitterButton", new Vector3(-350f, 250f, -800f), new Vector2(56f, 56f));
+		twitter.vignette = vignette;
+		twitter.TwitterController = Make("TwitterController", Vector3.zero);
+		twitter.TwitterController.AddComponent<MSPTwitterLTBL>();
+		twitter.gameObject.AddComponent<InvisibleDuringPosting>();
+	}
+
+	/// <summary>The treat picture, which lobs from the tree to its place beside its text and then
+	/// is the button to the next level; twelve treat pictures and texts, as TreatUnlock needs.</summary>
+	static void TreatReward(GameObject fadePlane)
+	{
+		var unlock = Make("TreatUnlock", Vector3.zero).AddComponent<TreatUnlock>();
+		unlock.treatTex = new Texture[12];
+		unlock.textTex = new Texture[12];
+		for (int i = 0; i < 12; i++)
+		{
+			unlock.treatTex[i] = Art("Treat" + i.ToString("00"));
+			unlock.textTex[i] = Art("TreatText" + i.ToString("00"));
+		}
+		unlock.target = Make("TreatTarget", new Vector3(300f, 20f, -300f)).transform;
+		unlock.visualPath = Make("TreatPath", new Vector3(0f, -150f, -300f));
+		unlock.visualBob = Make("TreatBob", new Vector3(0f, -150f, -300f), unlock.visualPath.transform);
+		unlock.visual = Quad("Treat", new Vector3(0f, -150f, -310f), Vector2.zero, 0.5f, false, unlock.visualBob.transform);
+		unlock.visual.transform.localScale = new Vector3(100f, 100f, 1f);
+		unlock.visual.AddComponent<SphereCollider>();
+		unlock.visual.AddComponent<AudioSource>();
+		var button = unlock.visual.AddComponent<TreatUnlockButton>();
+		button.fadePlane = fadePlane;
+		button.beep = AudioClip.Create("Beep", 0.2f);
+		unlock.glowHolder = Make("TreatGlow", new Vector3(0f, -150f, -305f), unlock.visualBob.transform);
+		unlock.glowBack = Quad("TreatGlowBack", new Vector3(0f, -150f, -305f), Vector2.zero, 0.5f, false, unlock.glowHolder.transform);
+		unlock.glowFront = Quad("TreatGlowFront", new Vector3(0f, -150f, -315f), Vector2.zero, 0.5f, false, unlock.glowHolder.transform);
+		unlock.textCongratulations = Quad("TreatCongratulations", new Vector3(300f, 200f, -300f), Vector2.zero, 0.5f, false);
+		unlock.textMessage = Quad("TreatMessage", new Vector3(300f, 130f, -300f), Vector2.zero, 0.5f, false);
+		unlock.textBackdrop = Quad("TreatTextBackdrop", new Vector3(300f, 130f, -295f), Vector2.zero, 0.5f, false);
+		unlock.textBackdrop.transform.localScale = new Vector3(300f, 80f, 1f);
+		unlock.matThinBorder = new Material(Shader.Find("Particles/Alpha Blended")) { name = "ThinBorder" };
+		unlock.matThinBorder.SetColor("_TintColor", new Color(0.5f, 0.5f, 0.5f, 0.5f));
+	}
+
+	/// <summary>The levels-unlocked picture and caption, lined up under the Next Tree button on
+	/// wide screens.</summary>
+	static void LevelsUnlockedPanel(Transform nextTree)
+	{
+		GameObject positioner = Make("LevelsUnlocked", new Vector3(380f, -110f, -400f));
+		var panel = positioner.AddComponent<Tut03LevelsUnlocked>();
+		panel.positioner = positioner.transform;
+		panel.nextTree = nextTree;
+		panel.picture = Quad("LevelsUnlockedPicture", new Vector3(380f, -60f, -400f), Vector2.zero, 0.5f, false, positioner.transform);
+		panel.text = Quad("LevelsUnlockedText", new Vector3(380f, -130f, -400f), Vector2.zero, 0.5f, false, positioner.transform);
+		panel.textBackdrop = Quad("LevelsUnlockedBackdrop", new Vector3(380f, -130f, -395f), Vector2.zero, 0.5f, false, positioner.transform);
 	}
 	#endregion
 
