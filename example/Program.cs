@@ -88,9 +88,29 @@ public static class Program
 		Console.WriteLine("Drag the ground 300 px left: the camera scrolls to x = " + Camera.main.transform.position.x.ToString("0"));
 		Host.Run(2.5f);
 		Console.WriteLine("Released with the tree finished: the camera is back at x = " + Camera.main.transform.position.x.ToString("0"));
+		ShareAndScreenshot();
 		Touch("ButtonNextTree");
 		Host.RunUntil(() => Application.loadedLevelName != level, 3f);
 		Console.WriteLine("Scene: " + Application.loadedLevelName + " (current level " + ManagerValues.currentLevel + ")");
+	}
+
+	/// <summary>Shares the finished tree on Facebook (the buttons are not on GameLevel01) and takes
+	/// an F9 screenshot, naming the files written.</summary>
+	static void ShareAndScreenshot()
+	{
+		GameObject share = GameObject.Find("FacebookButton");
+		if (share == null) Console.WriteLine("No share buttons on " + Application.loadedLevelName);
+		else
+		{
+			Host.RunUntil(() => share.collider.enabled, 3f);
+			Touch("FacebookButton");
+			string outbox = Path.Combine(Application.persistentDataPath, "outbox", "facebook");
+			Console.WriteLine("Shared to the outbox: " + string.Join(", ", Directory.GetFiles(outbox).OrderByDescending(File.GetLastWriteTimeUtc).Take(2).Select(Path.GetFileName)));
+		}
+		Host.PressKey(KeyCode.F9);
+		Host.Step(3);
+		string shot = Directory.GetFiles(Path.GetDirectoryName(Application.dataPath), "LTBL_Screenshot_*.png").OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault();
+		Console.WriteLine("F9 screenshot: " + (shot == null ? "none" : shot + ", " + new FileInfo(shot).Length + " bytes"));
 	}
 
 	/// <summary>Waits for the piece that can be picked up.</summary>
