@@ -240,6 +240,7 @@ public static class Scenes
 		queue.tutBranches = new GameObject[0];
 		GroundAndSound();
 		AfterTree("GameLevel" + level.ToString("00"), next.fadePlane, next.transform);
+		if (level == 34) LastLevel();
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in
@@ -422,6 +423,39 @@ public static class Scenes
 		panel.picture = Quad("LevelsUnlockedPicture", new Vector3(380f, -60f, -400f), Vector2.zero, 0.5f, false, positioner.transform);
 		panel.text = Quad("LevelsUnlockedText", new Vector3(380f, -130f, -400f), Vector2.zero, 0.5f, false, positioner.transform);
 		panel.textBackdrop = Quad("LevelsUnlockedBackdrop", new Vector3(380f, -130f, -395f), Vector2.zero, 0.5f, false, positioner.transform);
+	}
+	#endregion
+
+	#region Last level
+	/// <summary>The last level's ending (GameLevel34): the key lobbed to the icon slot once the
+	/// tree is finished, the door it opens, the door graphic that fades and the white-out.</summary>
+	static void LastLevel()
+	{
+		GameObject.Find("ManagerValues").GetComponent<ManagerValues>().isLastLevel = true;
+		GameObject root = Make("LastLevelKey", new Vector3(0f, 0f, -270f));
+		var lastKey = root.AddComponent<LastLevelKey>();
+		lastKey.target = Make("KeyTarget", root.transform.position, root.transform).transform;
+		lastKey.visualsStraightPath = Make("KeyPath", new Vector3(0f, -100f, -270f), root.transform);
+		lastKey.visuals = Make("KeyVisuals", lastKey.visualsStraightPath.transform.position, lastKey.visualsStraightPath.transform);
+		GameObject key = lastKey.key = Quad("Key", lastKey.visuals.transform.position, new Vector2(90f, 40f), 0.5f, false, lastKey.visuals.transform);
+		key.tag = "Key";
+		key.AddComponent<SphereCollider>().radius = 30f;
+		lastKey.glowHolder = Make("KeyGlowHolder", lastKey.visuals.transform.position + new Vector3(0f, 0f, 5f), lastKey.visualsStraightPath.transform);
+		lastKey.glowBack = Quad("KeyGlowBack", lastKey.glowHolder.transform.position, new Vector2(200f, 200f), 0.1875f, false, lastKey.glowHolder.transform);
+		lastKey.glowFront = Quad("KeyGlowFront", lastKey.glowHolder.transform.position, new Vector2(200f, 200f), 0.25f, false, lastKey.glowHolder.transform);
+
+		// The door's trigger sits on Ignore Raycast (layer 2), so touches pass through it.
+		GameObject door = lastKey.door = Quad("LastLevelDoor", new Vector3(-200f, 170f, -260f), new Vector2(140f, 200f), 0.5f, true);
+		door.layer = 2;
+		door.collider.isTrigger = true;
+		lastKey.targetDoorHandle = Make("DoorHandle", new Vector3(-170f, 160f, -270f), root.transform).transform;
+		var lastDoor = door.AddComponent<LastLevelDoor>();
+		lastDoor.animTex = new Texture[30];
+		for (int i = 0; i < lastDoor.animTex.Length; i++) lastDoor.animTex[i] = Art("DoorFrame" + i.ToString("00"));
+		lastDoor.doorGlowHolder = Quad("DoorGlowHolder", new Vector3(-200f, 170f, -265f), new Vector2(140f, 200f), 0.5f, false, door.transform);
+
+		Quad("LastLevelZoomFade", new Vector3(-200f, 170f, -262f), new Vector2(180f, 240f), 0.5f, false).AddComponent<LastLevelZoomFade>();
+		Make("FadeToWhite", Vector3.zero).AddComponent<FadeToWhite>().whitePlane = Quad("WhitePlane", new Vector3(0f, 0f, -850f), new Vector2(960f, 600f), 0.5f, false);
 	}
 	#endregion
 

@@ -72,7 +72,7 @@ public class LastLevelKey : MonoBehaviour
 	void Start()
 	{
 		//Set the icons' position to on the screen.
-		target.position = new Vector3(Screen.width * 0.5f - ManagerBranches.iconXinsetScaled, ManagerBranches.iconYScaled, target.position.z);
+		target.position = new Vector3(ManagerValues.screenWidthHalf - ManagerBranches.iconXinsetScaled, ManagerBranches.iconYScaled, target.position.z);
 		rightHandedX = target.localPosition.x;
 		iconPosition = target.position;
 		//Get the scaler
@@ -233,6 +233,7 @@ public class LastLevelKey : MonoBehaviour
 		EasyTouch.On_Drag -= On_Drag;
 		EasyTouch.On_DragStart -= On_DragStart;
 		EasyTouch.On_DragEnd -= On_DragEnd;
+		EasyTouch.On_Cancel -= On_Cancel;
 	}
 
 	//Listen for the tree to appear
@@ -354,6 +355,7 @@ public class LastLevelKey : MonoBehaviour
 		EasyTouch.On_Drag += On_Drag;
 		EasyTouch.On_DragStart += On_DragStart;
 		EasyTouch.On_DragEnd += On_DragEnd;
+		EasyTouch.On_Cancel += On_Cancel;
 		Draggable();
 	}
 
@@ -613,6 +615,7 @@ public class LastLevelKey : MonoBehaviour
 		EasyTouch.On_Drag -= On_Drag;
 		EasyTouch.On_DragStart -= On_DragStart;
 		EasyTouch.On_DragEnd -= On_DragEnd;
+		EasyTouch.On_Cancel -= On_Cancel;
 		if(key != null && key.activeSelf)
 		{
 			keyDraggable = false;
