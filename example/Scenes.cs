@@ -167,6 +167,107 @@ public static class Scenes
 		playIcon.upTexture = Art("PlayIconUp");
 		playIcon.hoverTexture = Art("PlayIconHover");
 		SoundAndMusic("MenuMusic");
+		SceneChange("BackButton", new Vector3(-400f, -240f, 0f), "MainMenu", fadePlane, null);
+	}
+	#endregion
+
+	#region Level interface
+	/// <summary>A button that leaves for another scene with a beep, clearing the pause first.</summary>
+	static SceneChangeButton SceneChange(string name, Vector3 position, string levelToLoad, GameObject fadePlane, EleckTek.PauseController pauseController)
+	{
+		var button = Button<SceneChangeButton>(name, position, new Vector2(110f, 60f));
+		button.gameObject.AddComponent<AudioSource>();
+		button.beep = AudioClip.Create("Beep", 0.2f);
+		button.levelToLoad = levelToLoad;
+		button.fadePlane = fadePlane;
+		button.pauseController = pauseController;
+		button.upTexture = Art(name + "Up");
+		button.hoverTexture = Art(name + "Hover");
+		return button;
+	}
+
+	/// <summary>A button of the level's interface under a group of it.</summary>
+	static T UiButton<T>(string name, Vector3 position, Transform parent) where T : MonoBehaviour
+	{
+		T button = Button<T>(name, position, new Vector2(60f, 60f));
+		button.transform.parent = parent;
+		return button;
+	}
+
+	/// <summary>
+	/// The game level's interface: the pause icon (with the PauseController) and its menu, built
+	/// shown as the scripts expect (PauseButton, HelpIcon and SettingsIcon hide their groups on
+	/// start): resume, restart, the Levels button, retry and view tree; the icon group (help,
+	/// settings), the help page with its return button, the settings bar (backdrop, handedness,
+	/// music, sounds, mute all). Also a hint hidden while paused and a frame dimmed while paused.
+	/// </summary>
+	static void LevelInterface(GameObject fadePlane)
+	{
+		var pause = Button<PauseButton>("PauseIcon", new Vector3(-430f, 250f, -600f), new Vector2(70f, 70f));
+		pause.upTexture = Art("PauseUp");
+		pause.hoverTexture = Art("PauseHover");
+		var controller = pause.pauseController = pause.gameObject.AddComponent<EleckTek.PauseController>();
+
+		GameObject display = Quad("PauseDisplay", new Vector3(0f, 0f, -600f), new Vector2(960f, 600f), 0.3f, false);
+		Transform menu = Make("PauseGroup", new Vector3(0f, 60f, -610f), display.transform).transform;
+		menu.gameObject.AddComponent<PauseGroup>();
+		var resume = UiButton<ResumeButton>("ResumeButton", new Vector3(0f, 160f, -610f), menu);
+		resume.beep = AudioClip.Create("Beep", 0.2f);
+		var restart = UiButton<RestartIcon>("RestartIcon", new Vector3(-120f, 60f, -610f), menu);
+		var levels = SceneChange("LevelsButton", new Vector3(120f, 60f, -610f), "Levels", fadePlane, controller);
+		levels.transform.parent = menu;
+		var retry = UiButton<RetryButton>("RetryButton", new Vector3(-120f, -40f, -610f), menu);
+		var viewTree = UiButton<ViewTreeButton>("ViewTreeButton", new Vector3(120f, -40f, -610f), menu);
+
+		Transform icons = Make("IconGroup", new Vector3(0f, -180f, -610f), display.transform).transform;
+		var help = UiButton<HelpIcon>("HelpIcon", new Vector3(-60f, -180f, -620f), icons);
+		var settings = UiButton<SettingsIcon>("SettingsIcon", new Vector3(40f, -180f, -620f), icons);
+
+		GameObject helpGroup = Make("HelpGroup", new Vector3(0f, 0f, -650f), display.transform);
+		Quad("HelpPage", new Vector3(0f, 20f, -650f), new Vector2(600f, 340f), 0.5f, false).transform.parent = helpGroup.transform;
+		var hintsReturn = UiButton<HintsReturnButton>("HintsReturnButton", new Vector3(0f, -120f, -660f), helpGroup.transform);
+
+		GameObject settingsGroup = Make("SettingsGroup", new Vector3(150f, -180f, -610f), display.transform);
+		Quad("SettingsBackdrop", new Vector3(150f, -180f, -610f), new Vector2(260f, 110f), 0.5f, true, settingsGroup.transform)
+			.AddComponent<SettingsBackdrop>().settingsGroup = settingsGroup;
+		var handedness = UiButton<HandednessButton>("HandednessButton", new Vector3(95f, -180f, -620f), settingsGroup.transform);
+		handedness.texRightHandedUP = Art("RightHandedUp");
+		handedness.texRightHandedHOVER = Art("RightHandedHover");
+		handedness.texLeftHandedUP = Art("LeftHandedUp");
+		handedness.texLeftHandedHOVER = Art("LeftHandedHover");
+		var music = UiButton<MuteMusicButton>("MuteMusicButton", new Vector3(155f, -180f, -620f), settingsGroup.transform);
+		music.texSoundsOnUP = Art("MusicOnUp");
+		music.texSoundsOnHOVER = Art("MusicOnHover");
+		music.texSoundsOffUP = Art("MusicOffUp");
+		music.texSoundsOffHOVER = Art("MusicOffHover");
+		var sounds = UiButton<MuteSoundButton>("MuteSoundButton", new Vector3(210f, -180f, -620f), settingsGroup.transform);
+		sounds.texSoundsOnUP = Art("SoundsOnUp");
+		sounds.texSoundsOnHOVER = Art("SoundsOnHover");
+		sounds.texSoundsOffUP = Art("SoundsOffUp");
+		sounds.texSoundsOffHOVER = Art("SoundsOffHover");
+		var muteAll = UiButton<MuteButton>("MuteButton", new Vector3(265f, -180f, -620f), settingsGroup.transform);
+		muteAll.texSoundsOnUP = Art("MuteOnUp");
+		muteAll.texSoundsOnHOVER = Art("MuteOnHover");
+		muteAll.texSoundsOffUP = Art("MuteOffUp");
+		muteAll.texSoundsOffHOVER = Art("MuteOffHover");
+
+		pause.pauseDisplay = resume.pauseDisplay = display;
+		pause.iconGroup = help.iconGroup = hintsReturn.iconGroup = icons.gameObject;
+		pause.helpGroup = help.helpGroup = hintsReturn.helpGroup = helpGroup;
+		pause.settingsGroup = resume.settingsGroup = help.settingsGroup = settings.settingsGroup = settingsGroup;
+		settings.handednessIcon = handedness.gameObject;
+		resume.pauseController = restart.pauseController = retry.pauseController = controller;
+		restart.fadePlane = retry.fadePlane = fadePlane;
+		resume.upTexture = Art("ResumeUp"); resume.hoverTexture = Art("ResumeHover");
+		restart.upTexture = Art("RestartUp"); restart.hoverTexture = Art("RestartHover");
+		retry.upTexture = Art("RetryUp"); retry.hoverTexture = Art("RetryHover");
+		viewTree.upTexture = Art("ViewTreeUp"); viewTree.hoverTexture = Art("ViewTreeHover");
+		help.upTexture = Art("HelpUp"); help.hoverTexture = Art("HelpHover");
+		hintsReturn.upTexture = Art("ReturnUp"); hintsReturn.hoverTexture = Art("ReturnHover");
+		settings.upTexture = Art("SettingsUp"); settings.hoverTexture = Art("SettingsHover");
+
+		Quad("ActivityHint", new Vector3(0f, 200f, -300f), new Vector2(300f, 50f), 0.5f, false).AddComponent<InvisibleWhileGamePaused>();
+		Quad("HudFrame", new Vector3(0f, 270f, -300f), new Vector2(960f, 60f), 0.5f, false).AddComponent<OpacityShiftWhilePaused>().opacity = 0.2f;
 	}
 	#endregion
 

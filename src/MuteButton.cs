@@ -36,8 +36,7 @@ public class MuteButton : MonoBehaviour
 
 	void OnMouseEnter()
 	{
-		// Hover textures here apply only when useMobile is true.
-		if(useMobile && !ManagerValues.branchSelected)
+		if(!useMobile && !ManagerValues.branchSelected)
 		{
 			if(muted)
 			{
@@ -54,7 +53,7 @@ public class MuteButton : MonoBehaviour
 
 	void OnMouseExit()
 	{
-		if(useMobile && !ManagerValues.branchSelected)
+		if(!useMobile && !ManagerValues.branchSelected)
 		{
 			if(muted)
 			{

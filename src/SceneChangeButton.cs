@@ -56,8 +56,7 @@ public class SceneChangeButton : MonoBehaviour {
 	
 	IEnumerator ButtonTouched()
 	{
-		// This button checks gameMuted rather than soundsMuted.
-		if(beep && !ManagerValues.gameMuted)
+		if(beep && !ManagerValues.soundsMuted)
 			audio.PlayOneShot(beep);
 		fadePlane.SendMessage("FadingIn");
 		ManagerEvents.SceneChangeInitiated();		
