@@ -203,7 +203,7 @@ public static class Scenes
 	/// </summary>
 	static void LevelInterface(GameObject fadePlane)
 	{
-		var pause = Button<PauseButton>("PauseIcon", new Vector3(-430f, 250f, -600f), new Vector2(70f, 70f));
+		var pause = Button<PauseButton>("PauseIcon", new Vector3(-200f, 255f, -600f), new Vector2(70f, 70f));
 		pause.upTexture = Art("PauseUp");
 		pause.hoverTexture = Art("PauseHover");
 		var controller = pause.pauseController = pause.gameObject.AddComponent<EleckTek.PauseController>();
@@ -342,6 +342,7 @@ public static class Scenes
 		GroundAndSound();
 		AfterTree("GameLevel" + level.ToString("00"), next.fadePlane, next.transform);
 		if (level == 34) LastLevel();
+		LevelInterface(next.fadePlane);
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in

@@ -21,6 +21,7 @@ public abstract class Game : IDisposable
 		Scenes.RegisterAll();
 		ManagerValues.currentLevel = null;
 		ManagerValues.previewLevel = null;
+		ManagerValues.gamePaused = ManagerValues.gameMuted = ManagerValues.soundsMuted = ManagerValues.musicMuted = false;
 	}
 
 	public void Dispose()
