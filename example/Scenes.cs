@@ -200,6 +200,7 @@ public static class Scenes
 	/// start): resume, restart, the Levels button, retry and view tree; the icon group (help,
 	/// settings), the help page with its return button, the settings bar (backdrop, handedness,
 	/// music, sounds, mute all). Also a hint hidden while paused and a frame dimmed while paused.
+	/// All of it rides on the camera, as the queue does, so the ground scrolls under it.
 	/// </summary>
 	static void LevelInterface(GameObject fadePlane)
 	{
@@ -266,8 +267,10 @@ public static class Scenes
 		hintsReturn.upTexture = Art("ReturnUp"); hintsReturn.hoverTexture = Art("ReturnHover");
 		settings.upTexture = Art("SettingsUp"); settings.hoverTexture = Art("SettingsHover");
 
-		Quad("ActivityHint", new Vector3(0f, 200f, -300f), new Vector2(300f, 50f), 0.5f, false).AddComponent<InvisibleWhileGamePaused>();
-		Quad("HudFrame", new Vector3(0f, 270f, -300f), new Vector2(960f, 60f), 0.5f, false).AddComponent<OpacityShiftWhilePaused>().opacity = 0.2f;
+		Transform hud = Camera.main.transform;
+		Quad("ActivityHint", new Vector3(0f, 200f, -300f), new Vector2(300f, 50f), 0.5f, false, hud).AddComponent<InvisibleWhileGamePaused>();
+		Quad("HudFrame", new Vector3(0f, 270f, -300f), new Vector2(960f, 60f), 0.5f, false, hud).AddComponent<OpacityShiftWhilePaused>().opacity = 0.2f;
+		pause.transform.parent = display.transform.parent = hud;
 	}
 	#endregion
 
