@@ -204,7 +204,7 @@ public static class Scenes
 	/// </summary>
 	static void LevelInterface(GameObject fadePlane)
 	{
-		var pause = Button<PauseButton>("PauseIcon", new Vector3(-200f, 255f, -600f), new Vector2(70f, 70f));
+		var pause = Button<PauseButton>("PauseIcon", new Vector3(200f, 255f, -600f), new Vector2(70f, 70f));
 		pause.upTexture = Art("PauseUp");
 		pause.hoverTexture = Art("PauseHover");
 		var controller = pause.pauseController = pause.gameObject.AddComponent<EleckTek.PauseController>();
