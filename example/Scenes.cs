@@ -346,6 +346,7 @@ public static class Scenes
 		AfterTree("GameLevel" + level.ToString("00"), next.fadePlane, next.transform);
 		if (level == 34) LastLevel();
 		LevelInterface(next.fadePlane);
+		GroundLife(next.fadePlane);
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in
@@ -561,6 +562,108 @@ public static class Scenes
 
 		Quad("LastLevelZoomFade", new Vector3(-200f, 170f, -262f), new Vector2(180f, 240f), 0.5f, false).AddComponent<LastLevelZoomFade>();
 		Make("FadeToWhite", Vector3.zero).AddComponent<FadeToWhite>().whitePlane = Quad("WhitePlane", new Vector3(0f, 0f, -850f), new Vector2(960f, 600f), 0.5f, false);
+	}
+	#endregion
+
+	#region Ground life
+	/// <summary>What grows under the tree: a plant on each side, past the reach of the pieces on
+	/// the trunk (only pieces grown outward shade them), a mushroom between the trunk and the right
+	/// plant, the camera that zooms in on a plant that dies, and the retry button.</summary>
+	static void GroundLife(GameObject fadePlane)
+	{
+		UnityEngine.Camera.main.gameObject.AddComponent<DeadPlantCameraZoom>();
+		Plant("Plant01", -150f, 1);
+		Plant("Plant02", 150f, 5);
+		Mushroom(100f);
+		RetryZoomedOut(fadePlane);
+	}
+
+	/// <summary>A plant on the ground under the tree: the flower, its sun icon, the patch that can
+	/// be touched, the point the camera zooms in to, its particles, the collider whose width the
+	/// shade is sampled over (the stem's; on the light layer, a little behind the plant's depth so
+	/// the plant's own rays pass it) and the holder of the butterfly colliders.</summary>
+	static PlantControl Plant(string name, float x, int note)
+	{
+		GameObject root = Make(name, new Vector3(x, -230f, 0f));
+		root.AddComponent<MoveToPlantZaxis>();
+		GameObject flower = Quad(name + "Flower", new Vector3(x, -230f, 0f), new Vector2(80f, 80f), 0.5f, false, root.transform);
+		var swapper = flower.AddComponent<TextureSwapper>();
+		swapper.lowRes = Art("PlantLowRes");
+		swapper.highRes = Art("PlantHighRes");
+		GameObject icon = Quad(name + "SunIcon", new Vector3(x, -150f, -1f), new Vector2(50f, 50f), 0.5f, false, root.transform);
+		icon.renderer.sharedMaterial.mainTexture = Art("SunFullBright");
+		var sun = icon.AddComponent<SunIconAppearance>();
+		sun.fullBright = Art("SunFullBright");
+		sun.tenPercent = Art("SunTenPercent");
+		sun.twentyPercent = Art("SunTwentyPercent");
+		sun.thirtyPercent = Art("SunThirtyPercent");
+		sun.fortyPercent = Art("SunFortyPercent");
+		sun.fiftyPercent = Art("SunFiftyPercent");
+		sun.sixtyPercent = Art("SunSixtyPercent");
+		sun.seventyPercent = Art("SunSeventyPercent");
+		sun.eightyPercent = Art("SunEightyPercent");
+		sun.ninetyPercent = Art("SunNinetyPercent");
+		sun.ninetyFivePercent = Art("SunNinetyFivePercent");
+		sun.fullBlack = Art("SunFullBlack");
+		GameObject touch = Make(name + "Touch", new Vector3(x, -220f, -2f), root.transform);
+		touch.AddComponent<BoxCollider>().size = new Vector3(90f, 110f, 1f);
+		touch.layer = EasyTouchLayer;
+		var reappear = touch.AddComponent<IconReappear>();
+		reappear.sunIcon = icon;
+		reappear.plantVisual = flower;
+		reappear.xylophoneNote = note;
+		GameObject shadow = Make(name + "ShadowCollision", new Vector3(x, -230f, 50f), root.transform);
+		shadow.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+		shadow.layer = LightLayer;
+		var plant = root.AddComponent<PlantControl>();
+		plant.icon = icon;
+		plant.iconCollision = touch;
+		plant.flower = flower;
+		plant.cameraTarget = Make(name + "CameraTarget", new Vector3(x, -200f, 0f), root.transform);
+		plant.popParticles = Make(name + "PopParticles", new Vector3(x, -230f, -3f), root.transform).AddComponent<ParticleSystem>();
+		plant.mushroomParticles = Make(name + "MushroomParticles", new Vector3(x, -230f, -3f), root.transform).AddComponent<ParticleSystem>();
+		plant.popParticles.playOnAwake = plant.mushroomParticles.playOnAwake = false;
+		plant.soundPop = AudioClip.Create("PlantPop", 1f);
+		plant.shadowCollision = shadow.collider;
+		plant.butterflyColliderMaster = Make(name + "ButterflyColliders", new Vector3(x, -200f, 0f), root.transform);
+		return plant;
+	}
+
+	/// <summary>A mushroom: shade grows its cap (under ScaleMaster) in steps until it glows; the
+	/// cap bounces when touched. Its sampling collider is behind the cap, so touches pick the cap.</summary>
+	static MushroomControl Mushroom(float x)
+	{
+		GameObject root = Make("Mushroom", new Vector3(x, -250f, 0f));
+		root.AddComponent<MoveToPlantZaxis>();
+		root.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+		var control = root.AddComponent<MushroomControl>();
+		control.ScaleMaster = Make("MushroomScaleMaster", new Vector3(x, -250f, 0f), root.transform);
+		control.mushroom = Quad("MushroomCap", new Vector3(x, -250f, -1f), new Vector2(60f, 60f), 0.5f, true, control.ScaleMaster.transform);
+		control.mushroom.layer = EasyTouchLayer;
+		control.mushroom.AddComponent<MushroomTouch>();
+		control.glow = Make("MushroomGlow", new Vector3(x, -230f, -2f), root.transform);
+		control.glowBackface = Quad("MushroomGlowBack", new Vector3(x, -230f, -2f), new Vector2(120f, 120f), 0.3f, false, control.glow.transform);
+		control.glowFrontface = Quad("MushroomGlowFront", new Vector3(x, -230f, -3f), new Vector2(120f, 120f), 0.3f, false, control.glow.transform);
+		var rotation = control.glow.AddComponent<MushroomGlowRotation>();
+		rotation.glowBack = control.glowBackface;
+		rotation.glowFront = control.glowFrontface;
+		control.shadowSparkle = Make("MushroomShadowSparkle", new Vector3(x, -250f, -4f), root.transform).AddComponent<ParticleSystem>();
+		control.scaleSparkle = Make("MushroomScaleSparkle", new Vector3(x, -250f, -4f), root.transform).AddComponent<ParticleSystem>();
+		control.finishedSparkle = Make("MushroomFinishedSparkle", new Vector3(x, -250f, -4f), root.transform).AddComponent<ParticleSystem>();
+		control.shadowSparkle.playOnAwake = control.scaleSparkle.playOnAwake = control.finishedSparkle.playOnAwake = false;
+		control.soundGrow = AudioClip.Create("MushroomGrow", 1f);
+		return control;
+	}
+
+	/// <summary>The retry button shown, pulsing, once a dead plant has popped; it fades the plane
+	/// in, lifts the level interface's pause and reloads the level.</summary>
+	static RetryButtonZoomedOut RetryZoomedOut(GameObject fadePlane)
+	{
+		var retry = Button<RetryButtonZoomedOut>("RetryButtonZoomedOut", new Vector3(0f, 40f, -800f), new Vector2(140f, 140f));
+		retry.fadePlane = fadePlane;
+		retry.hover = Quad("RetryButtonZoomedOutHover", new Vector3(0f, 40f, -801f), new Vector2(160f, 160f), 0f, false, retry.transform);
+		retry.pauseController = Object.FindObjectOfType<EleckTek.PauseController>();
+		return retry;
 	}
 	#endregion
 

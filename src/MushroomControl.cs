@@ -183,13 +183,13 @@ public class MushroomControl : MonoBehaviour
 					nextShadowStep += shadowStep;
 
 					//Scaling
+					nextScaleStep += scaleStep;
 					BoxCollider boxColl = (BoxCollider)collider;
 					boxColl.size = 
 						new Vector3(
 						startSizeColliderX * (nextScaleStep/transform.localScale.x), 
 						startSizeColliderY * (nextScaleStep/transform.localScale.x), 
 						collider.bounds.size.z);
-					nextScaleStep += scaleStep;
 					runRaycastAgain = true;
 					needToScale = true;
 					// Restores the count from before this pass so the re-run does not count the

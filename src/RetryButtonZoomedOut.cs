@@ -64,11 +64,11 @@ public class RetryButtonZoomedOut : GenericIcon {
 	{
 		if(!useMobile)
 		{
-			// Named tweens are stopped one by one on this object before the hover glow is set.
+			// Named tweens are stopped one by one where they run (body or hover) before the glow is set.
 			iTween.StopByName(gameObject, "iTweenRampUpGameObject");
 			iTween.StopByName(gameObject, "iTweenRampDownGameObject");
-			iTween.StopByName(gameObject, "iTweenRampUp");
-			iTween.StopByName(gameObject, "iTweenRampDown");
+			iTween.StopByName(hover, "iTweenRampUp");
+			iTween.StopByName(hover, "iTweenRampDown");
 			SetAlphaHover(0.7f);
 		}
 	}
@@ -90,8 +90,8 @@ public class RetryButtonZoomedOut : GenericIcon {
 			{
 				iTween.StopByName(gameObject, "iTweenRampUpGameObject");
 				iTween.StopByName(gameObject, "iTweenRampDownGameObject");
-				iTween.StopByName(gameObject, "iTweenRampUp");
-				iTween.StopByName(gameObject, "iTweenRampDown");
+				iTween.StopByName(hover, "iTweenRampUp");
+				iTween.StopByName(hover, "iTweenRampDown");
 				SetAlphaHover(0.75f);
 				done = true;
 				StartCoroutine("ButtonTouched");

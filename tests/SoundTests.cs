@@ -70,6 +70,7 @@ public class SoundTests : Game
 	public void NothingScrollsWhilePausedAfterAPlantDiedOrZoomingIntoTheDoor(string flag)
 	{
 		Play("GameLevel05");
+		ManagerValues.zoomX = 0f;	// a death's camera zoom goes to the plant: one under the camera's x
 		typeof(ManagerValues).GetField(flag).SetValue(null, true);
 		Host.Drag(ground, ground - new Vector2(80f, 0f));
 		typeof(ManagerValues).GetField(flag).SetValue(null, false);
