@@ -55,14 +55,14 @@ public class ShadeTests : Game
 		ShadeLeftPlant(5);
 		Assert.False(ManagerValues.aPlantDied);
 		Assert.Equal("SunEightyPercent", Texture(Find("Plant01SunIcon")));
-		ShadeLeftPlant(6);
+		ShadeLeftPlant(6, 0.1f);
 		Assert.True(ManagerValues.aPlantDied);
 		Assert.Equal(new Vector2(-150f, -200f), new Vector2(ManagerValues.zoomX, ManagerValues.zoomY));
 		Assert.Equal("SunFullBlack", Texture(Find("Plant01SunIcon")));
 		Assert.False(touchRight.activeSelf);
-		Assert.Equal("PlantHighRes", Find("Plant02Flower").renderer.sharedMaterial.mainTexture.name);
 		Tap("PauseIcon");
 		Assert.False(ManagerValues.gamePaused);
+		Assert.Equal("PlantHighRes", Find("Plant02Flower").renderer.sharedMaterial.mainTexture.name);
 
 		Assert.True(Host.RunUntil(() => ManagerValues.popPlant, 3f));
 		Assert.Equal(new Vector3(-150f, -200f, -1000f), camera.transform.position);
@@ -209,7 +209,7 @@ public class ShadeTests : Game
 	/// the trunk's side shades 8 of its 10 ray columns, the two branches on its tip all 10, the limb
 	/// on the trunk's top none, the two branches on that limb's tip all 10; 48 columns with the
 	/// sixth, exactly its limit of 4.8.</summary>
-	void ShadeLeftPlant(int pieces)
+	void ShadeLeftPlant(int pieces, float wait = 1f)
 	{
 		var plan = new Func<GameObject>[]
 		{
@@ -217,7 +217,7 @@ public class ShadeTests : Game
 			() => Find("TrunkTop"), () => placed[3].connectColliders[1], () => placed[3].connectColliders[1],
 		};
 		for (; shading < pieces; shading++)
-			placed[shading] = Place(new[] { "Limb01", "Branch01", "Branch02" }[shading % 3], true, plan[shading]());
+			placed[shading] = Place(new[] { "Limb01", "Branch01", "Branch02" }[shading % 3], true, plan[shading](), wait);
 	}
 	#endregion
 }
