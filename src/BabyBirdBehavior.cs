@@ -63,8 +63,8 @@ public class BabyBirdBehavior : MonoBehaviour
 	
 	public void StopChirping()
 	{
-		// Leaves the beak open when chirping stops.
-		renderer.material = matOpen;
+		// Closes the beak when chirping stops.
+		renderer.material = matClosed;
 		
 		isChirping = false;
 		changeNow = false;

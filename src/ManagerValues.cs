@@ -214,6 +214,7 @@ public class ManagerValues : MonoBehaviour
 		indicatorAlpha = 0.0f;
 		branchZaxis = 0.0f;
 		placementOffset = 0.0f;
+		placementTreatOffset = 0.0f;
 		groundIndex = -1;
 		//Reset the progression status
 		hideWand = showFailButtons = popPlant = aPlantDied = checkShadows = branchSelected = treeFinished = false;

@@ -667,6 +667,8 @@ public class TreatAttach : GamePieceAttach {
 					} else {
 						canAttach = false;
 					}
+				} else {
+					canAttach = false;
 				}
 				
 				/* but because the tree is in two pieces (SpriteSliced), the raycast MIGHT actually be between the two meshes. 
@@ -775,6 +777,8 @@ public class TreatAttach : GamePieceAttach {
 					} else {
 						canAttach = false;
 					}
+				} else {
+					canAttach = false;
 				}
 				
 			} else if(treatType == "BeeHive") {
@@ -796,6 +800,8 @@ public class TreatAttach : GamePieceAttach {
 					} else {
 						canAttach = false;
 					}
+				} else {
+					canAttach = false;
 				}
 				
 			} else if(treatType == "Butterfly") {
@@ -964,7 +970,6 @@ public class TreatAttach : GamePieceAttach {
 	private IEnumerator RotateBird() {
 		float step = 0.0f;
 		float rotateTime = 0.05f;
-		float rate = 1.0f / rotateTime;
 		
 		float smoothStep = 0.0f;
 		float lastStep = 0.0f;
@@ -985,10 +990,10 @@ public class TreatAttach : GamePieceAttach {
 		} else {
 			rotateAmount = huggerAngle - 270;
 		}
-		// The added time is up to 0.1 seconds for a 90-degree turn. The rate was already fixed
-		// from 0.05, so the added time does not change speed.
+		// The added time is up to 0.1 seconds for a 90-degree turn, so larger turns swing longer.
 		float maxTimeAddition = 0.1f * Mathf.Abs(rotateAmount) / 90;
 		rotateTime += maxTimeAddition;
+		float rate = 1.0f / rotateTime;
 		
 		while(step < 1.0f){
 			step += Time.deltaTime * rate;

@@ -185,8 +185,7 @@ public class TreatBirdAttach : TreatAttach
 
     private void IdleFlightTrigger()
     {
-        // Nothing in the shown code advances flightTimer, so this trigger depends on it being set
-        // elsewhere.
+        flightTimer += Time.deltaTime;
         if(flightTimer > flightWait)
         {
             DirectionRandomizer();

@@ -190,6 +190,12 @@ public class TreatButterflyAttach : TreatAttach
             // trigger flying off to die animation when the level is complete
             DeathFlightTrigger();
 
+            if (attached && !flying && !exiting && !ManagerValues.gamePaused)
+            {
+                IdleAnimTrigger();
+                IdleFlightTrigger();
+            }
+
             // flight animation processing
             if (attached && flying && !ManagerValues.gamePaused)
             {
@@ -218,8 +224,8 @@ public class TreatButterflyAttach : TreatAttach
     // Override of treat's attach function (a copy of it) minus the particles
     public override void Attach()
     {
-        //store the old tag
-        startTag = gameObject.tag;
+        //restore the tag saved before CurrentPiece was set
+        gameObject.tag = startTag;
 
         //set the attached status
         done = attached = true;

@@ -362,7 +362,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sends OnTriggerEnter / OnTriggerExit to both objects of each pair (one collider
-		/// a trigger, on different objects) whose world bounds start or stop overlapping. A pair
+		/// a trigger, on different objects; also to a compound body's Rigidbody object) whose world bounds start or stop overlapping. A pair
 		/// whose collider is switched off, deactivated or destroyed is dropped without a message,
 		/// as Unity 4 does.</summary>
 		static void Triggers()
@@ -393,8 +393,17 @@ namespace UnityEngine
 
 		static void Send(Pair p, string message)
 		{
-			if (p.a.Active && p.b.Active) Engine.SendMessage(p.a.gameObjectRef, message, p.b, true);
-			if (p.a.Active && p.b.Active) Engine.SendMessage(p.b.gameObjectRef, message, p.a, true);
+			SendTo(p.a, p.b, message);
+			SendTo(p.b, p.a, message);
+		}
+
+		/// <summary>To the collider's object and, when the collider is a child of a Rigidbody's
+		/// object (a compound body), to the body's object as well, as Unity does.</summary>
+		static void SendTo(Collider c, Collider other, string message)
+		{
+			if (c.Active && other.Active) Engine.SendMessage(c.gameObjectRef, message, other, true);
+			Rigidbody body = c.attachedRigidbody;
+			if (body != null && body.gameObjectRef != c.gameObjectRef && c.Active && other.Active) Engine.SendMessage(body.gameObjectRef, message, other, true);
 		}
 
 		/// <summary>OnMouseEnter / OnMouseOver / OnMouseExit for the nearest collider under
