@@ -15,6 +15,7 @@ public static class Player
 	static readonly Rect field = new Rect(-460f, -290f, 730f, 560f);
 
 	static readonly FieldInfo canAttach = typeof(BranchAttach).GetField("canAttach", BindingFlags.Instance | BindingFlags.NonPublic);
+	static readonly FieldInfo treatCanAttach = typeof(TreatAttach).GetField("canAttach", BindingFlags.Instance | BindingFlags.NonPublic);
 
 	/// <summary>The piece in the first slot that can be picked up now, or null.</summary>
 	public static BranchAttach CurrentPiece()
@@ -23,17 +24,25 @@ public static class Player
 			.FirstOrDefault(p => p != null && p.isCurrentPiece && p.collider.enabled);
 	}
 
-	/// <summary>The world point of the piece's connector.</summary>
-	public static Vector2 Connector(BranchAttach piece)
+	/// <summary>The treat in the first slot that can be picked up now, or null.</summary>
+	public static TreatAttach CurrentTreat()
 	{
-		Vector3 p = piece.parentConnector.transform.position;
+		return GameObject.FindGameObjectsWithTag("CurrentPiece").Select(g => g.GetComponent<TreatAttach>())
+			.FirstOrDefault(p => p != null && p.isCurrentPiece && p.collider.enabled);
+	}
+
+	/// <summary>The world point of the piece's (or the treat's) connector.</summary>
+	public static Vector2 Connector(GamePieceAttach piece)
+	{
+		var treat = piece as TreatAttach;
+		Vector3 p = (treat != null ? treat.parentConnector : ((BranchAttach)piece).parentConnector).transform.position;
 		return new Vector2(p.x, p.y);
 	}
 
 	/// <summary>Whether the game would take the piece with its connector held over the point:
 	/// asks the piece's own CheckAttach, with the piece at its drag scale, and leaves the piece
 	/// as it was.</summary>
-	public static bool Fits(BranchAttach piece, Vector2 point)
+	public static bool Fits(GamePieceAttach piece, Vector2 point)
 	{
 		Transform t = piece.transform;
 		Vector3 position = t.position, scale = t.localScale;
@@ -43,22 +52,26 @@ public static class Player
 				fields.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(piece)));
 		t.localScale = Vector3.one;
 		t.position += (Vector3)(point - Connector(piece));
-		piece.CheckAttach();
-		bool fits = (bool)canAttach.GetValue(piece);
+		var treat = piece as TreatAttach;
+		if (treat != null) treat.CheckAttach();
+		else ((BranchAttach)piece).CheckAttach();
+		bool fits = (bool)(treat != null ? treatCanAttach : canAttach).GetValue(piece);
 		foreach (KeyValuePair<FieldInfo, object> f in fields) f.Key.SetValue(piece, f.Value);
 		t.localScale = scale;
 		t.position = position;
 		return fits;
 	}
 
-	/// <summary>A point over an attachment collider where the piece fits and stays on screen,
-	/// lowest first; null when there is none.</summary>
-	public static Vector2? DropPoint(BranchAttach piece)
+	/// <summary>A point over an attachment collider (or a butterfly's flower) where the piece
+	/// fits and stays on screen, lowest first; null when there is none.</summary>
+	public static Vector2? DropPoint(GamePieceAttach piece)
 	{
-		Vector3 connector = piece.parentConnector.transform.localPosition;
-		Vector3[] reach = piece.connectColliders.Select(c => c.transform.localPosition - connector).ToArray();
-		foreach (ConnectionColliders c in UnityEngine.Object.FindObjectsOfType(typeof(ConnectionColliders)).Cast<ConnectionColliders>()
-			.Where(c => c.gameObject.layer == Scenes.ConnectLayer && c.collider.enabled).OrderBy(c => c.transform.position.y))
+		var branch = piece as BranchAttach;
+		Vector3[] reach = branch == null ? new Vector3[0]
+			: branch.connectColliders.Select(c => c.transform.localPosition - branch.parentConnector.transform.localPosition).ToArray();
+		foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(ConnectionColliders)).Cast<Component>().Where(c => c.gameObject.layer == Scenes.ConnectLayer)
+			.Concat(UnityEngine.Object.FindObjectsOfType(typeof(ButterflyPerch)).Cast<Component>())
+			.Where(c => c.collider.enabled).OrderBy(c => c.transform.position.y))
 		{
 			var point = new Vector2(c.transform.position.x, c.transform.position.y);
 			if (field.Contains(point) && reach.All(r => field.Contains(point + new Vector2(r.x, r.y))) && Fits(piece, point))
@@ -68,7 +81,7 @@ public static class Player
 	}
 
 	/// <summary>Puts a finger on the piece and starts dragging it.</summary>
-	public static void Pick(BranchAttach piece)
+	public static void Pick(GamePieceAttach piece)
 	{
 		finger = Scenes.ScreenPoint(piece.gameObject);
 		Host.TouchDown(finger);
@@ -78,7 +91,7 @@ public static class Player
 
 	/// <summary>Moves the held piece until its connector is over the point, correcting the finger
 	/// by what the player sees, as the game offsets and stretches the drag.</summary>
-	public static void MoveConnector(BranchAttach piece, Vector2 point)
+	public static void MoveConnector(GamePieceAttach piece, Vector2 point)
 	{
 		for (int frame = 0; frame < 120; frame++)
 		{
@@ -104,7 +117,7 @@ public static class Player
 	}
 
 	/// <summary>Picks the piece, drags its connector over the point and lets go.</summary>
-	public static void Drop(BranchAttach piece, Vector2 point)
+	public static void Drop(GamePieceAttach piece, Vector2 point)
 	{
 		Pick(piece);
 		MoveConnector(piece, point);

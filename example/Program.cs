@@ -113,11 +113,43 @@ public static class Program
 		Console.WriteLine("F9 screenshot: " + (shot == null ? "none" : shot + ", " + new FileInfo(shot).Length + " bytes"));
 	}
 
-	/// <summary>Waits for the piece that can be picked up.</summary>
+	/// <summary>Waits for the piece that can be picked up; a treat that comes first is placed and
+	/// touched.</summary>
 	static BranchAttach CurrentPiece()
 	{
-		Host.RunUntil(() => Player.CurrentPiece() != null, 5f);
+		Host.RunUntil(() => Player.CurrentPiece() != null || Player.CurrentTreat() != null, 5f);
+		TreatAttach treat = Player.CurrentTreat();
+		if (treat != null && !ManagerValues.treeFinished) return PlaceTreat(treat) ? CurrentPiece() : null;
 		return Player.CurrentPiece();
+	}
+
+	/// <summary>Drops the treat where it fits, then touches it once it has settled; says whether it
+	/// was placed.</summary>
+	static bool PlaceTreat(TreatAttach treat)
+	{
+		string name = treat.name.Replace("(Clone)", "") + " (" + treat.treatType + ")";
+		Vector2? point = Player.DropPoint(treat);
+		if (point == null)
+		{
+			Console.WriteLine("No place fits " + name);
+			return false;
+		}
+		int before = ManagerValues.numTreatsAdded;
+		Player.Drop(treat, point.Value);
+		Host.Run(0.1f);
+		bool placed = ManagerValues.numTreatsAdded > before;
+		Console.WriteLine("Place " + name + " at (" + point.Value.x.ToString("0") + ", " + point.Value.y.ToString("0") + "): "
+			+ (placed ? "placed, " + ManagerValues.numTreatsAdded + " on the tree" : "sent home"));
+		Host.Run(3f);
+		Vector3 home = treat.transform.position;
+		Host.Tap(Scenes.ScreenPoint(treat.gameObject));
+		string reaction = treat is TreatBirdAttach ? (((TreatBirdAttach)treat).visualFlight.renderer.enabled ? "flies out" : "stays")
+			: treat is TreatWoodpeckerAttach ? (AudioController.IsPlaying("Woodpecker1hit") ? "pecks" : "stays")
+			: treat is TreatNestAttach ? (AudioController.IsPlaying("BabiesChirping") ? "the chicks rise chirping" : "stays")
+			: treat is TreatBeeHiveAttach ? (AudioController.IsPlaying("BeesBuzzing") ? "the bees buzz" : "stays")
+			: treat.transform.position != home ? "flies to another flower" : "stays";
+		Console.WriteLine("Touch " + name + ": " + reaction);
+		return placed;
 	}
 
 	static string Name(BranchAttach piece)

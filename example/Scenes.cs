@@ -340,7 +340,7 @@ public static class Scenes
 		queue.limbs = new[] { Piece("Limb01", "limb", 2, 50, 3, 160f, 0.45f), Piece("Limb02", "limb", 2, 30, 3, 150f, 0.45f) };
 		queue.branches = new[] { Piece("Branch01", "branch02to03B", 3, 20, 2, 110f, 0.6f), Piece("Branch02", "branch04to09", 3, 65, 2, 100f, 0.6f) };
 		queue.sticks = new[] { Piece("Stick01", "stick", 4, 10, 1, 60f, 0.9f), Piece("Stick02", "stick", 4, 70, 1, 60f, 0.9f) };
-		queue.treats = new GameObject[0];
+		Treats(queue, level);
 		queue.tutBranches = new GameObject[0];
 		GroundAndSound();
 		AfterTree("GameLevel" + level.ToString("00"), next.fadePlane, next.transform);
@@ -664,6 +664,151 @@ public static class Scenes
 		retry.hover = Quad("RetryButtonZoomedOutHover", new Vector3(0f, 40f, -801f), new Vector2(160f, 160f), 0f, false, retry.transform);
 		retry.pauseController = Object.FindObjectOfType<EleckTek.PauseController>();
 		return retry;
+	}
+	#endregion
+
+	#region Treats
+	/// <summary>Layer of the flowers a butterfly perches on (TreatAttach casts a butterfly's ray on it).</summary>
+	public const int FlowerLayer = 12;
+
+	/// <summary>The treats each level's queue offers: levels 04 to 08 one kind each, in the order
+	/// bird, woodpecker, butterfly, nest, bee hive; level 09 the nest and the bee hive; from level 10
+	/// on all five. Where there are more, maxNumTreats is 2 (the queue offers another treat while
+	/// fewer than that are placed). A butterfly's level has flowers to perch on.</summary>
+	static void Treats(ManagerBranches queue, int level)
+	{
+		string[] kinds = { "Bird", "Woodpecker", "Butterfly", "Nest", "BeeHive" };
+		string[] offered = level < 4 ? new string[0] : level <= 8 ? new[] { kinds[level - 4] } : level == 9 ? new[] { "Nest", "BeeHive" } : kinds;
+		queue.treats = new GameObject[offered.Length];
+		for (int i = 0; i < offered.Length; i++)
+		{
+			switch (offered[i])
+			{
+				case "Bird": queue.treats[i] = Bird(); break;
+				case "Woodpecker": queue.treats[i] = Woodpecker(); break;
+				case "Butterfly": queue.treats[i] = Butterfly(); break;
+				case "Nest": queue.treats[i] = Nest(); break;
+				default: queue.treats[i] = BeeHive(); break;
+			}
+		}
+		queue.maxNumTreats = Mathf.Min(offered.Length, 2);
+		if (System.Array.IndexOf(offered, "Butterfly") >= 0) Flowers();
+	}
+
+	/// <summary>A treat as a prefab: its touch sphere, art and outline, the connector its ray
+	/// starts from, and how it connects.</summary>
+	static T Treat<T>(string name, string tag, string treatType, Vector2 size, Vector3 connector, int connectAngle) where T : TreatAttach
+	{
+		GameObject treat = Host.Prefab(name);
+		treat.tag = tag;
+		treat.AddComponent<SphereCollider>().radius = 40f;
+		var attach = treat.AddComponent<T>();
+		attach.treatType = treatType;
+		attach.connectAngle = connectAngle;
+		attach.connectSize = 1f;
+		attach.iconScaleFactor = 0.7f;
+		attach.visual = Quad(name, Vector3.zero, size, 0.5f, false, treat.transform);
+		attach.outline = Quad(name + "Outline", new Vector3(0f, 0f, 1f), size + new Vector2(6f, 6f), 0.5f, false, treat.transform);
+		attach.parentConnector = Make("ParentConnector", connector, treat.transform);
+		attach.lightColliders = new GameObject[0];
+		return attach;
+	}
+
+	static Texture[] Frames(string name, int count)
+	{
+		var frames = new Texture[count];
+		for (int i = 0; i < count; i++) frames[i] = Art(name + (i + 1).ToString("00"));
+		return frames;
+	}
+
+	/// <summary>A bird that hugs the trunk. It flies out and back in its mesh container, whose
+	/// trigger (off the touch layers) tells the bird, through its kinematic body, what it passes;
+	/// a ghost stays at home meanwhile.</summary>
+	static GameObject Bird()
+	{
+		var bird = Treat<TreatBirdAttach>("TreatBird", "Bird", "TreeHugger", new Vector2(70f, 60f), new Vector3(-28f, 0f, 0f), 0);
+		bird.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		bird.meshContainer = Make("MeshContainer", Vector3.zero, bird.transform);
+		bird.meshContainer.layer = 2;
+		var wake = bird.meshContainer.AddComponent<SphereCollider>();
+		wake.radius = 45f;
+		wake.isTrigger = true;
+		bird.visual.transform.parent = bird.meshContainer.transform;
+		bird.visualFlight = Quad("TreatBirdFlight", Vector3.zero, new Vector2(80f, 60f), 0.5f, false, bird.meshContainer.transform);
+		bird.visualGhost = Quad("TreatBirdGhost", Vector3.zero, new Vector2(70f, 60f), 0.2f, false, bird.transform);
+		bird.flightAnimFrames = Frames("TreatBirdFlight", 4);
+		bird.soundClip = "BirdFlight";
+		return bird.gameObject;
+	}
+
+	/// <summary>A woodpecker that sits on branches and pecks.</summary>
+	static GameObject Woodpecker()
+	{
+		var woodpecker = Treat<TreatWoodpeckerAttach>("TreatWoodpecker", "Woodpecker", "TreeSitter", new Vector2(50f, 70f), new Vector3(0f, -32f, 0f), 0);
+		woodpecker.visualFlight = Quad("TreatWoodpeckerFlight", Vector3.zero, new Vector2(80f, 60f), 0.5f, false, woodpecker.transform);
+		woodpecker.flightAnimFrames = Frames("TreatWoodpeckerFlight", 4);
+		woodpecker.idleAnimFrames = Frames("TreatWoodpeckerPeck", 3);
+		return woodpecker.gameObject;
+	}
+
+	/// <summary>A nest for a branch tip, with three chicks that rise from behind its back rim.</summary>
+	static GameObject Nest()
+	{
+		var nest = Treat<TreatNestAttach>("TreatNest", "Nest", "Nest", new Vector2(80f, 40f), new Vector3(0f, -18f, 0f), 0);
+		nest.visualBack = Quad("TreatNestBack", new Vector3(0f, 8f, 2f), new Vector2(80f, 30f), 0.5f, false, nest.transform);
+		nest.holderBabyLeft = Chick(nest, "Left", -20f, out nest.visualBabyLeft);
+		nest.holderBabyCenter = Chick(nest, "Center", 0f, out nest.visualBabyCenter);
+		nest.holderBabyRight = Chick(nest, "Right", 20f, out nest.visualBabyRight);
+		return nest.gameObject;
+	}
+
+	static GameObject Chick(TreatNestAttach nest, string side, float x, out GameObject visual)
+	{
+		GameObject holder = Make("HolderBaby" + side, new Vector3(x, 5f, 1f), nest.transform);
+		visual = Quad("TreatNestChick", new Vector3(x, 5f, 1f), new Vector2(20f, 24f), 0.5f, false, holder.transform);
+		visual.name = "VisualBaby" + side;
+		var chick = visual.AddComponent<BabyBirdBehavior>();
+		chick.matOpen = Tint("TreatNestChickOpen", 0.5f);
+		chick.matClosed = Tint("TreatNestChick", 0.5f);
+		return holder;
+	}
+
+	/// <summary>A bee hive that hangs from the trunk or a branch tip and shades what is below it;
+	/// its bees circle the entrance.</summary>
+	static GameObject BeeHive()
+	{
+		var hive = Treat<TreatBeeHiveAttach>("TreatBeeHive", "BeeHive", "BeeHive", new Vector2(50f, 70f), new Vector3(0f, 32f, 0f), 0);
+		hive.shadows = Quad("TreatBeeHiveShadows", new Vector3(0f, -200f, 3f), new Vector2(60f, 300f), 0.5f, false, hive.transform);
+		GameObject light = Make("LightCollider", new Vector3(0f, 0f, 0f), hive.transform);
+		light.layer = LightLayer;
+		light.AddComponent<BoxCollider>().size = new Vector3(50f, 70f, 1f);
+		hive.lightColliders = new[] { light };
+		hive.hiveEntrance = Make("HiveEntrance", new Vector3(0f, -15f, 0f), hive.transform).transform;
+		hive.visualBees = new GameObject[3];
+		for (int i = 0; i < 3; i++) hive.visualBees[i] = Quad("TreatBee", new Vector3(0f, -15f, -1f), new Vector2(8f, 8f), 0.5f, false, hive.transform);
+		return hive.gameObject;
+	}
+
+	/// <summary>A butterfly that lands on a flower and flits between the free perches.</summary>
+	static GameObject Butterfly()
+	{
+		var butterfly = Treat<TreatButterflyAttach>("TreatButterfly", "Butterfly", "Butterfly", new Vector2(40f, 40f), new Vector3(0f, -15f, 0f), 0);
+		butterfly.idleFrame = Art("TreatButterfly");
+		butterfly.flightAnimFrames = Frames("TreatButterflyFlight", 3);
+		return butterfly.gameObject;
+	}
+
+	/// <summary>Flowers on the ground in front of the plants, each a butterfly perch.</summary>
+	static void Flowers()
+	{
+		foreach (float x in new[] { -400f, -230f, 170f, 330f })
+		{
+			GameObject flower = Quad("Flower", new Vector3(x, -250f, 250f), new Vector2(40f, 40f), 0.5f, false);
+			flower.tag = "Flower";
+			flower.layer = FlowerLayer;
+			flower.AddComponent<SphereCollider>().radius = 25f;
+			flower.AddComponent<ButterflyPerch>();
+		}
 	}
 	#endregion
 

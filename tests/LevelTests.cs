@@ -11,7 +11,7 @@ public class LevelTests : Game
 	[Fact]
 	public void PiecesFromTheQueueBuildTheTreeUntilItIsFinishedAndSaved()
 	{
-		Play("GameLevel05");
+		Play("GameLevel03");
 		GameObject mask = Find("TreeHealthMask");
 		float maskY = mask.transform.localPosition.y;
 		BranchAttach[] queue = Queue();
@@ -34,7 +34,7 @@ public class LevelTests : Game
 		Assert.Single(ManagerValues.connectionsX);
 
 		BuildUntilFinished();
-		Assert.True(ManagerLevels.completedLevels[5]);
+		Assert.True(ManagerLevels.completedLevels[3]);
 		Assert.True(File.Exists(Path.Combine(dataFolder, "levelInfo.dat")));
 		Host.Run(1.5f);
 		Assert.Empty(Queue());
@@ -216,12 +216,13 @@ public class LevelTests : Game
 			.Where(p => p.transform.parent.name == "ParentQue").OrderBy(p => p.transform.position.y).ToArray();
 	}
 
-	/// <summary>Drops each current piece where it fits until the tree is finished.</summary>
+	/// <summary>Drops each current piece (or treat) where it fits until the tree is finished.</summary>
 	static void BuildUntilFinished()
 	{
 		while (!ManagerValues.treeFinished)
 		{
-			BranchAttach piece = Current();
+			Host.RunUntil(() => Player.CurrentPiece() != null || Player.CurrentTreat() != null, 2f);
+			GamePieceAttach piece = (GamePieceAttach)Player.CurrentTreat() ?? Player.CurrentPiece();
 			Player.Drop(piece, Player.DropPoint(piece).Value);
 			Host.Run(0.8f);
 		}
