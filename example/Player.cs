@@ -31,6 +31,12 @@ public static class Player
 			.FirstOrDefault(p => p != null && p.isCurrentPiece && p.collider.enabled);
 	}
 
+	/// <summary>The piece or the treat in the first slot that can be picked up now, or null.</summary>
+	public static GamePieceAttach CurrentPieceOrTreat()
+	{
+		return (GamePieceAttach)CurrentTreat() ?? CurrentPiece();
+	}
+
 	/// <summary>The world point of the piece's (or the treat's) connector.</summary>
 	public static Vector2 Connector(GamePieceAttach piece)
 	{

@@ -117,7 +117,7 @@ public static class Program
 	/// touched.</summary>
 	static BranchAttach CurrentPiece()
 	{
-		Host.RunUntil(() => Player.CurrentPiece() != null || Player.CurrentTreat() != null, 5f);
+		Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 5f);
 		TreatAttach treat = Player.CurrentTreat();
 		if (treat != null && !ManagerValues.treeFinished) return PlaceTreat(treat) ? CurrentPiece() : null;
 		return Player.CurrentPiece();

@@ -798,10 +798,11 @@ public static class Scenes
 		return butterfly.gameObject;
 	}
 
-	/// <summary>Flowers on the ground in front of the plants, each a butterfly perch.</summary>
+	/// <summary>Flowers on the ground in front of the plants, clear of the plants' and the
+	/// mushroom's touch patches, each a butterfly perch.</summary>
 	static void Flowers()
 	{
-		foreach (float x in new[] { -400f, -230f, 170f, 330f })
+		foreach (float x in new[] { -410f, -290f, 260f })
 		{
 			GameObject flower = Quad("Flower", new Vector3(x, -250f, 250f), new Vector2(40f, 40f), 0.5f, false);
 			flower.tag = "Flower";

@@ -153,8 +153,8 @@ public class AfterTreeTests : Game
 	{
 		while (!ManagerValues.treeFinished)
 		{
-			Assert.True(Host.RunUntil(() => Player.CurrentPiece() != null, 2f));
-			BranchAttach piece = Player.CurrentPiece();
+			Assert.True(Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f));
+			GamePieceAttach piece = Player.CurrentPieceOrTreat();
 			Player.Drop(piece, Player.DropPoint(piece).Value);
 			Host.RunUntil(() => ManagerValues.treeFinished, 0.8f);
 		}

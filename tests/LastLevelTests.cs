@@ -14,8 +14,8 @@ public class LastLevelTests : Game
 		Assert.True(ManagerValues.isLastLevelGlobal);
 		while (!ManagerValues.treeFinished)
 		{
-			Assert.True(Host.RunUntil(() => Player.CurrentPiece() != null, 2f));
-			BranchAttach piece = Player.CurrentPiece();
+			Assert.True(Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f));
+			GamePieceAttach piece = Player.CurrentPieceOrTreat();
 			Player.Drop(piece, Player.DropPoint(piece).Value);
 			Host.Run(0.8f);
 		}

@@ -221,8 +221,8 @@ public class LevelTests : Game
 	{
 		while (!ManagerValues.treeFinished)
 		{
-			Host.RunUntil(() => Player.CurrentPiece() != null || Player.CurrentTreat() != null, 2f);
-			GamePieceAttach piece = (GamePieceAttach)Player.CurrentTreat() ?? Player.CurrentPiece();
+			Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f);
+			GamePieceAttach piece = Player.CurrentPieceOrTreat();
 			Player.Drop(piece, Player.DropPoint(piece).Value);
 			Host.Run(0.8f);
 		}

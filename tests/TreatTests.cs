@@ -184,7 +184,7 @@ public class TreatTests : Game
 	{
 		for (int i = 0; i < 8; i++)
 		{
-			Host.RunUntil(() => Player.CurrentPiece() != null || Player.CurrentTreat() != null, 3f);
+			Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 3f);
 			if (Player.CurrentTreat() != null) return Player.CurrentTreat();
 			BranchAttach piece = Player.CurrentPiece();
 			Player.Drop(piece, Player.DropPoint(piece).Value);

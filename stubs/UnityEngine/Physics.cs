@@ -362,9 +362,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Sends OnTriggerEnter / OnTriggerExit to both objects of each pair (one collider
-		/// a trigger, on different objects; also to a compound body's Rigidbody object) whose world bounds start or stop overlapping. A pair
-		/// whose collider is switched off, deactivated or destroyed is dropped without a message,
-		/// as Unity 4 does.</summary>
+		/// a trigger, on different objects; and to a compound body's Rigidbody object) whose world
+		/// bounds start or stop overlapping. A pair whose collider is switched off, deactivated or
+		/// destroyed is dropped without a message, as Unity 4 does.</summary>
 		static void Triggers()
 		{
 			Collider.all.RemoveAll(c => c.destroyed || (c.gameObjectRef != null && c.gameObjectRef.transform.root.gameObject.destroyed));
