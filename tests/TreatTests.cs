@@ -117,7 +117,7 @@ public class TreatTests : Game
 
 		Assert.True(Host.RunUntil(() => Player.CurrentTreat() == treat, 2f));
 		Assert.True(DropAt(treat, fits));
-		Assert.Equal(kind == "TreatBird" ? "Bird" : treat.treatType == "TreeSitter" ? "Woodpecker" : treat.treatType, treat.tag);
+		Assert.Equal(prefabs.First(p => p.name == kind).tag, treat.tag);	// no longer "CurrentPiece"
 		Assert.Empty(Host.Errors());
 	}
 
@@ -134,7 +134,7 @@ public class TreatTests : Game
 	}
 	#endregion
 
-	#region Job 4 rules
+	#region Reaction rules
 	[Fact]
 	public void ABirdFliesOffByItselfAndWakesTheBeesItPassesOnItsWayBack()
 	{
@@ -163,7 +163,7 @@ public class TreatTests : Game
 		Assert.True(DropAt(butterfly, Player.DropPoint(butterfly).Value));
 		Host.Run(2f);
 
-		ManagerValues.DeadPlant(0f, 0f);
+		ManagerValues.DeadPlant(0f, 0f);	// as a plant shaded to death does
 		Assert.True(Host.RunUntil(() => !bird.gameObject.activeSelf && !butterfly.visual.activeSelf && hive.visualBees.All(b => !b.renderer.enabled), 8f));
 		Assert.Empty(Host.Errors());
 	}
