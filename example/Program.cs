@@ -56,6 +56,7 @@ public static class Program
 	{
 		Host.Step(2);
 		Console.WriteLine("Tree needs " + ManagerValues.leavesRequired + " leaves; queue: " + string.Join(", ", Queue()));
+		FollowTheOpeningHint();
 		BranchAttach piece = CurrentPiece();
 		Player.Drop(piece, new Vector2(-400f, 250f));
 		Console.WriteLine("Drop " + Name(piece) + " where nothing fits: " + (AudioController.IsPlaying("Slidewhistle") ? "Slidewhistle, sent home" : "attached"));
@@ -73,6 +74,7 @@ public static class Program
 			Console.WriteLine("Drop " + Name(piece) + " at (" + point.Value.x.ToString("0") + ", " + point.Value.y.ToString("0") + "): "
 				+ (ManagerValues.numBranchesAdded > placed ? "attached, " + ManagerValues.leafCount.ToString("0.#") + " of " + ManagerValues.leavesRequired + " leaves" : "sent home"));
 			Host.Run(0.8f);
+			if (Hints().Length > 0) Console.WriteLine("  Hints shown: " + string.Join(", ", Hints()));
 		}
 		Host.RunUntil(() => ManagerValues.treeFinished, 1f);
 		Console.WriteLine("Tree finished: " + ManagerValues.treeFinished + "; " + level + " saved as completed: "
@@ -111,6 +113,34 @@ public static class Program
 		Host.Step(3);
 		string shot = Directory.GetFiles(Path.GetDirectoryName(Application.dataPath), "LTBL_Screenshot_*.png").OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault();
 		Console.WriteLine("F9 screenshot: " + (shot == null ? "none" : shot + ", " + new FileInfo(shot).Length + " bytes"));
+	}
+
+	/// <summary>On the first two levels the pieces wait off screen: under the scroll hint the start
+	/// drags the ground a little, under the second tree's sparkles it touches the plant, and they
+	/// slide in.</summary>
+	static void FollowTheOpeningHint()
+	{
+		bool scroll = GameObject.Find("Tut05Picture") != null;
+		if (!scroll && GameObject.Find("Tut02PlantParticles") == null) return;
+		Console.WriteLine("Hints shown: " + string.Join(", ", Hints()) + "; pieces off screen: " + Queue().Length);
+		if (scroll)
+		{
+			Vector2 ground = new Vector2(150f, 520f);
+			Host.Drag(ground, ground - new Vector2(50f, 0f));
+			Console.WriteLine("Drag the ground: the scroll hint fades");
+		}
+		else Touch("Plant01Touch");
+		Host.Run(1.2f);
+		Console.WriteLine("The pieces slide in; hints shown: " + string.Join(", ", Hints()));
+	}
+
+	/// <summary>The tutorial hints a player sees now (not the pieces, nor the tutorial's mushroom).</summary>
+	static string[] Hints()
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(Renderer)).Cast<Renderer>()
+			.Where(r => (r.name.StartsWith("Tut") || r.name.StartsWith("TreatMessage")) && r.enabled && r.material.GetColor("_TintColor").a > 0.05f
+				&& (r.transform.parent == null || r.transform.parent.GetComponent<BranchAttach>() == null) && r.transform.root.GetComponent<TutMushroomControl>() == null)
+			.Select(r => r.name + " (" + r.material.mainTexture.name + ")").OrderBy(n => n).ToArray();
 	}
 
 	/// <summary>Waits for the piece that can be picked up; a treat that comes first is placed and

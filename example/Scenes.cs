@@ -347,6 +347,7 @@ public static class Scenes
 		if (level == 34) LastLevel();
 		LevelInterface(next.fadePlane);
 		GroundLife(next.fadePlane);
+		Tutorials(level, queue);
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in
@@ -385,12 +386,13 @@ public static class Scenes
 
 	/// <summary>A queue piece as a prefab, drawn leaning angle degrees right of straight up (a
 	/// flip mirrors it): its connector at the base, a body and a tip collider that take pieces
-	/// one size smaller (sticks take none), a light collider, and its art.</summary>
-	static GameObject Piece(string name, string type, int leaves, int angle, int size, float length, float iconScale)
+	/// one size smaller (sticks take none), a light collider, and its art. A tutorial piece
+	/// names its own script.</summary>
+	static GameObject Piece(string name, string type, int leaves, int angle, int size, float length, float iconScale, System.Type script = null)
 	{
 		GameObject piece = Host.Prefab(name);
 		piece.AddComponent<SphereCollider>().radius = 40f;
-		var attach = piece.AddComponent<BranchAttach>();
+		var attach = (BranchAttach)piece.AddComponent(script ?? typeof(BranchAttach));
 		attach.branchType = type;
 		attach.numLeaves = leaves;
 		attach.connectAngle = angle;
@@ -810,6 +812,245 @@ public static class Scenes
 			flower.AddComponent<SphereCollider>().radius = 25f;
 			flower.AddComponent<ButterflyPerch>();
 		}
+	}
+	#endregion
+
+	#region Tutorials
+	/// <summary>The tutorials of the first trees, as each level's ManagerValues flags them: the
+	/// first tree with the scroll hint (01, 05), the second (02), the third (03), the mushroom
+	/// (04) and the first wildlife (06). A tutorial's pieces come from the queue's tutBranches and
+	/// take only the points whose colliderSize is the id their CheckAttach asks for.</summary>
+	static void Tutorials(int level, ManagerBranches queue)
+	{
+		var values = GameObject.Find("ManagerValues").GetComponent<ManagerValues>();
+		Transform tree = GameObject.Find("Tree").transform;
+		if (level == 1)
+		{
+			values.showTutorial01 = values.showTutorial05 = true;
+			FirstTree(queue, tree);
+			ScrollHint();
+		}
+		else if (level == 2)
+		{
+			values.showTutorial02 = true;
+			SecondTree(queue, tree);
+		}
+		else if (level == 3)
+		{
+			// ManagerBranches serves tutBranches only under the first two tutorials' flags: the
+			// third tree's queue starts as the first one's does, without its pictures.
+			values.showTutorial03 = values.showTutorial01 = true;
+			ThirdTree(queue, tree);
+		}
+		else if (level == 4)
+		{
+			// The tutorial's mushroom takes the place of the level's own.
+			values.showTutorial04 = true;
+			Object.DestroyImmediate(GameObject.Find("Mushroom"));
+			MushroomTutorial();
+		}
+		else if (level == 6)
+		{
+			values.showTutorial06 = true;
+			WildlifeTutorial(queue);
+		}
+	}
+
+	/// <summary>The first tree: the tutorial's limb, branch and stick on the right of the trunk,
+	/// then the mirrored limb, branch and stick that extend it on the left (their ids are
+	/// BranchAttachTut01Extend's); the pictures, rings and markers that guide them, the hints
+	/// that follow the extension, and the ones about the health icon.</summary>
+	static void FirstTree(ManagerBranches queue, Transform tree)
+	{
+		TutPoint("TutLimbPoint", tree, new Vector3(25f, -120f, 0f), 490f);
+		TutPoint("TutExtendPoint", tree, new Vector3(-25f, -125f, 0f), 500f);
+		queue.tutBranches = new[]
+		{
+			TutPiece<BranchAttachTut01>("Tut01Limb", "limb", 2, 82, 109.5f, 0.45f, p => p.isLimb = true, new Vector3(108.45f, 14.8f, 582f)),
+			TutPiece<BranchAttachTut01>("Tut01Branch", "branch02to03B", 3, 100, 108.4f, 0.6f, p => p.isBranch = true, new Vector3(46.6f, -0.9f, 1f), new Vector3(106.9f, -17.9f, 1f)),
+			TutPiece<BranchAttachTut01>("Tut01Stick", "stick", 4, 10, 60f, 0.9f, p => p.isStick = true),
+			TutPiece<BranchAttachTut01Extend>("Tut01ExtendLimb", "limb", 2, 104, 84.2f, 0.45f, p => p.isLimb = true, new Vector3(81.63524f, -20.7762f, 501f)),
+			TutPiece<BranchAttachTut01Extend>("Tut01ExtendBranch", "branch02to03B", 3, 97, 72.7f, 0.6f, p => p.isBranch = true, new Vector3(72.09036f, -9.45066f, 502f)),
+			TutPiece<BranchAttachTut01Extend>("Tut01ExtendStick", "stick", 4, 10, 60f, 0.9f, p => p.isStick = true)
+		};
+		var pictures = Quad("Tut01Pictures", new Vector3(380f, -138f, -320f), new Vector2(120f, 120f), 0.5f, false).AddComponent<Tut01Pictures>();
+		pictures.text = Quad("Tut01Text", new Vector3(380f, -215f, -321f), new Vector2(240f, 40f), 0.5f, false, pictures.transform);
+		pictures.textBackdrop = Quad("Tut01TextBackdrop", new Vector3(380f, -215f, -319f), new Vector2(260f, 60f), 0.5f, false, pictures.transform);
+		pictures.ground = GameObject.Find("Ground");
+		pictures.instructionsPics = Captions("Tut01Picture", 3);
+		pictures.instructionsText = Captions("Tut01Text", 4);
+		pictures.instructionsPicsMobile = Captions("Tut01PictureMobile", 3);
+		pictures.instructionsTextMobile = Captions("Tut01TextMobile", 4);
+		Quad("Tut01SelectionRings", new Vector3(380f, 40f, -275f), new Vector2(110f, 110f), 0f, false).AddComponent<Tut01SelectionRings>();
+		var marker = Quad("Tut01ConnectionIndicator", new Vector3(25f, -120f, -290f), new Vector2(40f, 40f), 0f, false).AddComponent<Tut01ConnectionIndicator>();
+		marker.middleIndicator = Quad("Tut01ConnectionIndicatorMiddle", new Vector3(25f, -120f, -290f), new Vector2(40f, 40f), 0f, false);
+		Quad("Tut01ExtendingConnections", new Vector3(-25f, -125f, -290f), new Vector2(40f, 40f), 0f, false).AddComponent<Tut01ExtendingConnections>();
+		var extending = Make("Tut01Extending", new Vector3(-240f, 200f, -320f)).AddComponent<Tut01Extending>();
+		GameObject[] visuals = Hints(extending.transform, "Tut01Extending", "01", "02", "03", "04");
+		extending.visual01 = visuals[0];
+		extending.visual02 = visuals[1];
+		extending.visual03 = visuals[2];
+		extending.visual04 = visuals[3];
+		extending.textBackdrop = Backdrop("Tut01Extending", extending.transform);
+		var health = Make("Tut01TreeHealth", new Vector3(-380f, 40f, -305f)).AddComponent<Tut01TreeHealth>();
+		health.fill = Quad("Tut01TreeHealthFill", new Vector3(-380f, 40f, -305f), new Vector2(90f, 110f), 0f, false, health.transform);
+		health.ring = Quad("Tut01TreeHealthRing", new Vector3(-380f, 40f, -306f), new Vector2(130f, 150f), 0f, false, health.transform);
+		var treeText = Quad("Tut01TreeText", new Vector3(-220f, 40f, -321f), new Vector2(200f, 40f), 0.5f, false).AddComponent<Tut01TreeText>();
+		treeText.textBackdrop = Quad("Tut01TreeTextBackdrop", new Vector3(-220f, 40f, -319f), new Vector2(220f, 60f), 0.5f, false);
+		treeText.healthText = Captions("Tut01TreeText", 3);
+		treeText.healthTextMobile = Captions("Tut01TreeTextMobile", 3);
+	}
+
+	/// <summary>The scroll hint: a finger sliding over the ground with its caption.</summary>
+	static void ScrollHint()
+	{
+		var hint = Quad("Tut05Picture", new Vector3(233f, -150f, -320f), new Vector2(100f, 100f), 0.5f, false).AddComponent<Tut05Picture>();
+		hint.text = Quad("Tut05Text", new Vector3(180f, -230f, -321f), new Vector2(240f, 40f), 0.5f, false);
+		hint.textBackdrop = Quad("Tut05TextBackdrop", new Vector3(180f, -230f, -319f), new Vector2(260f, 60f), 0.5f, false);
+	}
+
+	/// <summary>The second tree: its pieces wait off screen until a plant is touched (sparkles
+	/// show which); the tutorial's limb (BranchAttachTut02) then goes on the one point that takes
+	/// it, followed by two branches and a stick of the level's own.</summary>
+	static void SecondTree(ManagerBranches queue, Transform tree)
+	{
+		Vector3 plant = GameObject.Find("Plant01").transform.position;
+		GameObject particles = Make("Tut02PlantParticles", plant + new Vector3(0f, 30f, -5f));
+		particles.AddComponent<Tut02PlantParticles>().sparkles = Make("Tut02PlantSparkles", particles.transform.position, particles.transform).AddComponent<ParticleSystem>();
+		TutPoint("TutLimbPoint", tree, new Vector3(25f, -120f, 0f), 929f);
+		GameObject limb = Piece("Tut02Limb", "limb", 2, 50, 3, 160f, 0.45f, typeof(BranchAttachTut02));
+		limb.GetComponent<BranchAttachTut02>().isLimb = true;
+		queue.tutBranches = new[] { limb, queue.branches[0], queue.branches[1], queue.sticks[0] };
+		var pictures = Quad("Tut02Pictures", new Vector3(-200f, 160f, -320f), new Vector2(120f, 120f), 0.5f, false).AddComponent<Tut02Pictures>();
+		pictures.text = Quad("Tut02Text", new Vector3(-200f, 80f, -321f), new Vector2(240f, 40f), 0.5f, false);
+		pictures.textBackdrop = Quad("Tut02TextBackdrop", new Vector3(-200f, 80f, -319f), new Vector2(260f, 60f), 0.5f, false);
+		pictures.instructions = Captions("Tut02Picture", 2);
+		pictures.instructionsText = Captions("Tut02Text", 3);
+		pictures.instructionsMobile = Captions("Tut02PictureMobile", 2);
+		pictures.instructionsTextMobile = Captions("Tut02TextMobile", 3);
+		Quad("Tut02SelectionRings", new Vector3(380f, 40f, -275f), new Vector2(110f, 110f), 0f, false).AddComponent<Tut02SelectionRings>();
+		Quad("Tut02ConnectionIndicator", new Vector3(25f, -120f, -290f), new Vector2(40f, 40f), 0f, false).AddComponent<Tut02ConnectionIndicator>();
+	}
+
+	/// <summary>The third tree: four pieces of the level's own, then the tutorial's mirrored limb,
+	/// branch and stick (BranchAttachTut03) on the left of the trunk, with the marker and hints
+	/// that count the branches.</summary>
+	static void ThirdTree(ManagerBranches queue, Transform tree)
+	{
+		TutPoint("TutLimbPoint", tree, new Vector3(-25f, -120f, 0f), 490f);
+		queue.tutBranches = new[]
+		{
+			queue.limbs[0], queue.branches[0], queue.sticks[0], queue.limbs[1],
+			TutPiece<BranchAttachTut03>("Tut03Limb", "limb", 2, 82, 109.5f, 0.45f, p => p.isLimb = true, new Vector3(108.45f, 14.8f, 582f)),
+			TutPiece<BranchAttachTut03>("Tut03Branch", "branch02to03B", 3, 60, 100f, 0.6f, p => p.isBranch = true, new Vector3(48f, 23.9f, 306f)),
+			TutPiece<BranchAttachTut03>("Tut03Stick", "stick", 4, 10, 60f, 0.9f, p => p.isStick = true)
+		};
+		Quad("Tut03ConnectionIndicator", new Vector3(-25f, -120f, -290f), new Vector2(40f, 40f), 0f, false).AddComponent<Tut03ConnectionIndicator>();
+		var text = Make("Tut03Text", new Vector3(-240f, 200f, -320f)).AddComponent<Tut03Text>();
+		GameObject[] visuals = Hints(text.transform, "Tut03Text", "01", "02", "03", "04");
+		text.visual01 = visuals[0];
+		text.visual02 = visuals[1];
+		text.visual03 = visuals[2];
+		text.visual04 = visuals[3];
+		text.textBackdrop = Backdrop("Tut03Text", text.transform);
+	}
+
+	/// <summary>The mushroom tutorial: a mushroom under the trunk, where any piece on the trunk
+	/// shades it, grown by TutMushroomControl, and the captions from the fourth branch on.</summary>
+	static void MushroomTutorial()
+	{
+		Vector3 at = new Vector3(0f, -250f, ManagerValues.plantZaxis);
+		GameObject root = Make("TutMushroom", at);
+		root.AddComponent<BoxCollider>().size = new Vector3(120f, 80f, 1f);
+		var control = root.AddComponent<TutMushroomControl>();
+		control.ScaleMaster = Make("TutMushroomScaleMaster", at, root.transform);
+		control.mushroom = Quad("TutMushroomCap", at + new Vector3(0f, 0f, -1f), new Vector2(120f, 80f), 0.5f, false, control.ScaleMaster.transform);
+		control.glow = Make("TutMushroomGlow", at + new Vector3(0f, 20f, -2f), root.transform);
+		control.glowBackface = Quad("TutMushroomGlowBack", at + new Vector3(0f, 20f, -2f), new Vector2(200f, 200f), 0.3f, false, control.glow.transform);
+		control.glowFrontface = Quad("TutMushroomGlowFront", at + new Vector3(0f, 20f, -3f), new Vector2(200f, 200f), 0.3f, false, control.glow.transform);
+		control.shadowSparkle = Make("TutMushroomShadowSparkle", at, root.transform).AddComponent<ParticleSystem>();
+		control.scaleSparkle = Make("TutMushroomScaleSparkle", at, root.transform).AddComponent<ParticleSystem>();
+		control.finishedSparkle = Make("TutMushroomFinishedSparkle", at, root.transform).AddComponent<ParticleSystem>();
+		control.shadowSparkle.playOnAwake = control.scaleSparkle.playOnAwake = control.finishedSparkle.playOnAwake = false;
+		control.soundGrow = AudioClip.Create("MushroomGrow", 1f);
+		var instructions = Quad("TutMushroomInstructions", new Vector3(-240f, 180f, -320f), new Vector2(120f, 120f), 0.5f, false).AddComponent<TutMushroomInstructions>();
+		instructions.text = Quad("TutMushroomText", new Vector3(-240f, 100f, -321f), new Vector2(240f, 40f), 0.5f, false);
+		instructions.textBackdrop = Quad("TutMushroomTextBackdrop", new Vector3(-240f, 100f, -319f), new Vector2(260f, 60f), 0.5f, false);
+		instructions.instructions = Captions("TutMushroomPicture", 3);
+		instructions.instructionsText = Captions("TutMushroomText", 4);
+		instructions.instructionsTextMobile = Captions("TutMushroomTextMobile", 4);
+	}
+
+	/// <summary>The first wildlife: the queue starts with a bird and, waiting off screen with the
+	/// pieces until the bird is touched, a butterfly (ManagerBranches takes the first treat twice);
+	/// the hints of TreatMessages and, below them, of TreatMessageBird follow the treats placed and
+	/// the touch.</summary>
+	static void WildlifeTutorial(ManagerBranches queue)
+	{
+		queue.treats = new[] { Bird(), Butterfly() };
+		var messages = Make("TreatMessages", new Vector3(-240f, 200f, -320f)).AddComponent<TreatMessages>();
+		GameObject[] hints = Hints(messages.transform, "TreatMessages", "Placement", "TouchBird", "WildlifeReacts", "CollectAll");
+		messages.visualPlacement = hints[0];
+		messages.visualTouchBird = hints[1];
+		messages.visualWildlifeReacts = hints[2];
+		messages.visualCollectAll = hints[3];
+		messages.textBackdrop = Backdrop("TreatMessages", messages.transform);
+		messages.texPlacement = Captions("TreatPlacement", 6);
+		var bird = Make("TreatMessageBird", new Vector3(-240f, 70f, -320f)).AddComponent<TreatMessageBird>();
+		hints = Hints(bird.transform, "TreatMessageBird", "Placement", "TouchBird", "WildlifeReacts", "Butterfly", "Levels");
+		bird.visualPlacement = hints[0];
+		bird.visualTouchBird = hints[1];
+		bird.visualWildlifeReacts = hints[2];
+		bird.visualButterfly = hints[3];
+		bird.visualLevels = hints[4];
+		bird.textBackdrop = Backdrop("TreatMessageBird", bird.transform);
+	}
+
+	/// <summary>A tutorial piece as a prefab (see Piece) with its script T, told its kind, and
+	/// tips that take only the tutorial's next piece: each point is (x, y) from the connector
+	/// and, as z, the id that piece asks for.</summary>
+	static GameObject TutPiece<T>(string name, string type, int leaves, int angle, float length, float iconScale, System.Action<T> kind, params Vector3[] points) where T : BranchAttach
+	{
+		GameObject piece = Piece(name, type, leaves, angle, 1, length, iconScale, typeof(T));
+		var attach = piece.GetComponent<T>();
+		kind(attach);
+		Vector3 connector = attach.parentConnector.transform.localPosition;
+		attach.connectColliders = new GameObject[points.Length];
+		for (int i = 0; i < points.Length; i++)
+			attach.connectColliders[i] = TutPoint(name + "Point" + (i + 1), piece.transform, connector + new Vector3(points[i].x, points[i].y, 150f), points[i].z).gameObject;
+		return piece;
+	}
+
+	/// <summary>A point only a tutorial piece takes: a tip whose colliderSize is the piece's id,
+	/// where the piece's connector lands.</summary>
+	static ConnectionColliders TutPoint(string name, Transform parent, Vector3 localPosition, float id)
+	{
+		ConnectionColliders point = Connection(name, "ConnectColliderEnd", parent, localPosition, 12f, id);
+		point.isEndPoint = true;
+		return point;
+	}
+
+	/// <summary>Art for each step of a tutorial, name01, name02...</summary>
+	static Texture[] Captions(string name, int count)
+	{
+		var art = new Texture[count];
+		for (int i = 0; i < count; i++) art[i] = Art(name + (i + 1).ToString("00"));
+		return art;
+	}
+
+	/// <summary>Hints shown in turn at one place, under their script's object.</summary>
+	static GameObject[] Hints(Transform parent, string name, params string[] steps)
+	{
+		var hints = new GameObject[steps.Length];
+		for (int i = 0; i < steps.Length; i++)
+			hints[i] = Quad(name + steps[i], parent.position + new Vector3(0f, 0f, -1f), new Vector2(240f, 80f), 0.5f, false, parent);
+		return hints;
+	}
+
+	/// <summary>The panel behind a tutorial's hints.</summary>
+	static GameObject Backdrop(string name, Transform parent)
+	{
+		return Quad(name + "Backdrop", parent.position + new Vector3(0f, 0f, 1f), new Vector2(280f, 110f), 0.5f, false, parent);
 	}
 	#endregion
 

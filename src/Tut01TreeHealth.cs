@@ -13,7 +13,7 @@ public class Tut01TreeHealth : MonoBehaviour {
 	float rampTime = 1;
 	float maxAlpha = .4f;
 	
-	bool rampingUp;
+	bool rampingUp = true;
 	bool startRamp = true;
 
 	bool iconDone;

@@ -40,7 +40,7 @@ public class TreatTests : Game
 	[Theory]
 	[InlineData("GameLevel04")]	// bird
 	[InlineData("GameLevel05")]	// woodpecker
-	[InlineData("GameLevel06")]	// butterfly
+	[InlineData("GameLevel06")]	// butterfly, after the wildlife tutorial's bird
 	[InlineData("GameLevel07")]	// nest
 	[InlineData("GameLevel08")]	// bee hive
 	public void PlacedWildlifeReactsToATouch(string level)
@@ -185,7 +185,18 @@ public class TreatTests : Game
 		for (int i = 0; i < 8; i++)
 		{
 			Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 3f);
-			if (Player.CurrentTreat() != null) return Player.CurrentTreat();
+			TreatAttach treat = Player.CurrentTreat();
+			if (treat != null && ManagerValues.showTut06)
+			{
+				// The wildlife tutorial's bird comes first on its level: placed and touched, it
+				// lets the rest of the queue in.
+				Assert.True(DropAt(treat, Player.DropPoint(treat).Value));
+				Host.Run(1f);
+				Host.Tap(Scenes.ScreenPoint(treat.gameObject));
+				Host.Run(2f);
+				continue;
+			}
+			if (treat != null) return treat;
 			BranchAttach piece = Player.CurrentPiece();
 			Player.Drop(piece, Player.DropPoint(piece).Value);
 			Host.Run(0.8f);

@@ -26,6 +26,8 @@ public class iTween
 		internal Loop loop;
 		internal float time, delayLeft, elapsed;
 		internal bool local, started, stopped, forward = true;
+		/// <summary>MoveBy: something else moved the object (or its parent) while it ran.</summary>
+		internal bool disturbed;
 		internal int createdFrame;
 		/// <summary>Value tweens: the ends (float, Vector2, Vector3, Color or Rect).</summary>
 		internal object from, to;
@@ -287,7 +289,8 @@ public class iTween
 				// Moves by the change since the last step (as Translate in self space does), so other
 				// motion adds up; undisturbed, the end lands exactly on start + offset.
 				Vector3 offset = t.end * e;
-				if (end && tr.position == t.lastSet && tr.rotation == t.startRotation) tr.position = t.start + t.startRotation * t.end;
+				t.disturbed |= tr.position != t.lastSet || tr.rotation != t.startRotation;
+				if (end && !t.disturbed) tr.position = t.start + t.startRotation * t.end;
 				else tr.Translate(offset - t.applied, Space.Self);
 				t.applied = offset;
 				t.lastSet = tr.position;
