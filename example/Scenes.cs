@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +26,7 @@ public static class Scenes
 			Host.RegisterScene("GameLevel" + level.ToString("00"), () => GameLevel(level));
 		}
 		AudioIds();
+		Host.RegisterScene("PhysicsDebug", PhysicsDebug);
 	}
 
 	#region Building blocks
@@ -122,6 +124,7 @@ public static class Scenes
 	static void MainMenu()
 	{
 		MainCamera();
+		Make("ManagerLanguages", Vector3.zero).AddComponent<ManagerLanguages>();
 		GameObject fadePlane = FadePlane();
 		var play = Button<PlayButton>("PlayButton", new Vector3(0f, -40f, 0f), new Vector2(220f, 90f));
 		play.levelToLoad = "Levels";
@@ -348,6 +351,7 @@ public static class Scenes
 		LevelInterface(next.fadePlane);
 		GroundLife(next.fadePlane);
 		Tutorials(level, queue);
+		LevelAmbience(level);
 	}
 
 	/// <summary>The trunk with its attachment colliders: a tip on top, a side on each hand, and in
@@ -1051,6 +1055,165 @@ public static class Scenes
 	static GameObject Backdrop(string name, Transform parent)
 	{
 		return Quad(name + "Backdrop", parent.position + new Vector3(0f, 0f, 1f), new Vector2(280f, 110f), 0.5f, false, parent);
+	}
+	#endregion
+
+	#region Level ambience
+	/// <summary>The levels the level select shows one petal for (tier 1 tree flowers) and two
+	/// petals for (both tiers), as LevelPetalDisplay lists them.</summary>
+	static readonly int[] onePetalLevels = { 7, 10, 12, 14, 16, 18, 21, 24, 26, 30 };
+	static readonly int[] twoPetalLevels = { 19, 22, 25, 27, 29, 31, 32, 34 };
+
+	/// <summary>A particle system prefab.</summary>
+	static ParticleSystem Sparkles(string name, bool playOnAwake)
+	{
+		var sparkles = Host.Prefab(name).AddComponent<ParticleSystem>();
+		sparkles.playOnAwake = playOnAwake;
+		return sparkles;
+	}
+
+	/// <summary>A flat picture whose mesh maps the whole texture, for the atlas scripts.</summary>
+	static GameObject AtlasQuad(string name, Vector3 position, Transform parent)
+	{
+		GameObject go = Quad(name, position, new Vector2(40f, 40f), 0.5f, false, parent);
+		go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad", uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) } };
+		return go;
+	}
+
+	/// <summary>What a game level has around the tree, added once the level builder has made
+	/// the rest: the tree flowers (settings, materials, the queue's pieces' flowers), the sky's
+	/// time of day, the touch sparkles, the wand, the sparkle path of a finished tree, and the
+	/// Next Tree button fitted into its corner.</summary>
+	static void LevelAmbience(int level)
+	{
+		var values = Object.FindObjectOfType<ManagerValues>();
+		bool twoPetals = System.Array.IndexOf(twoPetalLevels, level) >= 0;
+		values.useTreeFlowersTier1 = twoPetals || System.Array.IndexOf(onePetalLevels, level) >= 0;
+		values.useTreeFlowersTier2 = twoPetals;
+		if (values.useTreeFlowersTier1) values.treeFlowersColor = twoPetals ? "02blue" : "01pink";
+		var flowers = Make("ManagerTreeFlowers", Vector3.zero).AddComponent<ManagerTreeFlowers>();
+		foreach (System.Reflection.FieldInfo field in typeof(ManagerTreeFlowers).GetFields())
+			if (!field.IsStatic && field.FieldType == typeof(Material)) field.SetValue(flowers, Tint(field.Name.Substring(3), 0.5f));
+		var petal = Host.Prefab("TreeFlowerPetal").AddComponent<TreeFlowerPetal>();
+		petal.visual = AtlasQuad("PetalVisual", Vector3.zero, petal.transform);
+		var oldPetal = Host.Prefab("Petal").AddComponent<PetalPath>();
+		oldPetal.visual = Quad("PetalVisual", Vector3.zero, new Vector2(20f, 20f), 0.5f, false, oldPetal.transform);
+		var queue = Object.FindObjectOfType<ManagerBranches>();
+		foreach (GameObject piece in queue.limbs.Concat(queue.branches).Concat(queue.sticks))
+			TreeFlowers(piece.GetComponent<BranchAttach>(), petal, oldPetal.gameObject);
+
+		Sky();
+		Make("ManagerMobileParticles", new Vector3(0f, 0f, -300f)).AddComponent<ManagerMobileParticles>().sparklesSource = Sparkles("TouchSparkles", false);
+		Wand();
+		SparklePath();
+		GameObject next = GameObject.Find("ButtonNextTree");
+		next.AddComponent<MobileScaleUp>();
+		var corner = next.AddComponent<ScreenOffset>();
+		corner.offsetSides = corner.offsetUpDown = 20f;
+	}
+
+	/// <summary>The sky behind everything: dawn, day and dusk, each a unit picture scaled to the
+	/// screen, faded in turn by the level's BackgroundTransitions; the whole follows the camera a
+	/// little and the tilt of the device.</summary>
+	static void Sky()
+	{
+		GameObject sky = Make("Backgrounds", new Vector3(0f, 0f, 900f));
+		sky.AddComponent<Background_Scroll>();
+		GameObject tilt = Make("BackgroundTilt", sky.transform.position, sky.transform);
+		tilt.AddComponent<Background_Tilt>();
+		var times = sky.AddComponent<BackgroundTransitions>();
+		times.bgDawn = Quad("BackgroundDawn", new Vector3(0f, 0f, 930f), Vector2.one, 0.5f, false, tilt.transform);
+		times.bgDay = Quad("BackgroundDay", new Vector3(0f, 0f, 920f), Vector2.one, 0.5f, false, tilt.transform);
+		times.bgDusk = Quad("BackgroundDusk", new Vector3(0f, 0f, 910f), Vector2.one, 0.5f, false, tilt.transform);
+		foreach (GameObject bg in new[] { times.bgDawn, times.bgDay, times.bgDusk }) bg.AddComponent<ScaleForScreenMatch>();
+	}
+
+	/// <summary>The wand that follows the pointer, sized for the screen, with its particles and
+	/// the pictures it switches between.</summary>
+	static void Wand()
+	{
+		GameObject wand = Quad("Wand", new Vector3(0f, 0f, -400f), new Vector2(64f, 64f), 0.5f, false);
+		wand.AddComponent<ScaleForScreenSize>();
+		wand.AddComponent<MobileScaleUp>();
+		var wandScript = wand.AddComponent<MouseWand>();
+		wandScript.wandStates = new Texture[] { Art("Wand01"), Art("Wand02"), Art("Wand03") };
+		wandScript.particles = Make("WandParticles", new Vector3(0f, -20f, -400f), wand.transform).AddComponent<ParticleSystem>();
+	}
+
+	/// <summary>The spinning sparkle source a finished tree sends along an arc over the tree; the
+	/// arc's points are placed for a 600 px high screen and seen only as gizmos.</summary>
+	static void SparklePath()
+	{
+		GameObject sparklePath = Quad("SparklePath", new Vector3(-200f, -250f, -260f), new Vector2(32f, 32f), 0.5f, false);
+		sparklePath.AddComponent<Rotation>();
+		sparklePath.AddComponent<TurnMeOff>();
+		var path = sparklePath.AddComponent<PutOnPath>();
+		path.sparklesSource = Sparkles("PathSparkles", false);
+		Vector3[] points = { new Vector3(-200f, -250f, -260f), new Vector3(-120f, 0f, -260f), new Vector3(0f, 180f, -260f), new Vector3(120f, 0f, -260f), new Vector3(200f, -250f, -260f) };
+		GameObject holder = Make("SparklePathPoints", Vector3.zero);
+		path.path = new Transform[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			GameObject point = Quad("SparklePathPoint" + (i + 1), points[i], new Vector2(10f, 10f), 0.5f, false, holder.transform);
+			point.AddComponent<RepositionForScreenSize>();
+			point.AddComponent<TurnOffMeshRenderer>();
+			point.AddComponent<Gizmo>();
+			path.path[i] = point.transform;
+		}
+	}
+
+	/// <summary>Tree flowers on a piece prefab: tier 1 flowers of the atlas kind
+	/// (TreeFlowerAndPetals, pooled TreeFlowerPetal), tier 2 of the older kind (PetalsTrigger,
+	/// PetalPath). Each flower sits in a holder BranchAttach places for the screen.</summary>
+	static void TreeFlowers(BranchAttach piece, TreeFlowerPetal petal, GameObject oldPetal)
+	{
+		Transform root = piece.transform;
+		piece.treeFlowersTier1 = Make("TreeFlowersTier1", root.position, root);
+		piece.visualsTier1 = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject holder = Make("TreeFlower", root.TransformPoint(new Vector3(-20f + 40f * i, 30f + 10f * i, 0f)), piece.treeFlowersTier1.transform);
+			var flower = holder.AddComponent<TreeFlowerAndPetals>();
+			flower.petalPrefab = petal;
+			flower.treeFlowerVisualAtlas = piece.visualsTier1[i] = AtlasQuad("TreeFlowerVisual", holder.transform.position, holder.transform);
+			piece.visualsTier1[i].AddComponent<PetalStartUpPass>().treeFlowerHolder = holder;
+		}
+		piece.treeFlowersTier2 = Make("TreeFlowersTier2", root.position, root);
+		GameObject oldHolder = Make("TreeFlower", root.TransformPoint(new Vector3(0f, 50f, 0f)), piece.treeFlowersTier2.transform);
+		GameObject oldFlower = Quad("TreeFlowerVisual", oldHolder.transform.position, new Vector2(40f, 40f), 0.5f, false, oldHolder.transform);
+		oldFlower.AddComponent<PetalsTrigger>().petal = oldPetal;
+		piece.visualsTier2 = new[] { oldFlower };
+	}
+	#endregion
+
+	#region Debug aids
+	/// <summary>A scene of its own for the debug aids no game scene holds: balls with random
+	/// velocities, a click that fires one along the mouse ray at the wall, the physics counter, and
+	/// EasyButtons whose releases are logged.</summary>
+	static void PhysicsDebug()
+	{
+		MainCamera();
+		Quad("Wall", new Vector3(0f, 0f, 200f), new Vector2(600f, 400f), 0.5f, true);
+		GameObject counter = Make("PhysicsCounter", new Vector3(-400f, 260f, 0f));
+		counter.AddComponent<GUIText>();
+		counter.AddComponent<PhysicsCounter>();
+		var ball = Host.Prefab("Ball");
+		ball.AddComponent<SphereCollider>().radius = 10f;
+		ball.AddComponent<Rigidbody>().useGravity = false;
+		Make("Spawner", Vector3.zero).AddComponent<SpawnPlayerBalls>().spawnGameObject = ball;
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject bouncer = Make("Bouncer" + (i + 1), new Vector3(-200f + 200f * i, 0f, 0f));
+			bouncer.AddComponent<SphereCollider>().radius = 10f;
+			bouncer.AddComponent<Rigidbody>().useGravity = false;
+			bouncer.AddComponent<RandomVelocity>().speed = 10f;
+		}
+		foreach (string name in new[] { "ButtonA", "ButtonB" })
+		{
+			GameObject button = Quad(name, new Vector3(name == "ButtonA" ? 300f : 400f, -220f, 0f), new Vector2(80f, 80f), 0.5f, true);
+			button.AddComponent<EasyButton>().buttonName = name;
+		}
+		Make("EasyButtonLogger", Vector3.zero).AddComponent<EasyButtonLogger>();
 	}
 	#endregion
 

@@ -14,6 +14,13 @@ public class EasyButtonLogger : MonoBehaviour {
   void OnEnable() {
 		EasyButton.On_ButtonUp += HandleEasyButtonOn_ButtonUp;
 	}
+
+	/// <summary>
+	/// Stops printing once disabled or destroyed, so a reloaded scene does not print each name twice.
+	/// </summary>
+	void OnDisable() {
+		EasyButton.On_ButtonUp -= HandleEasyButtonOn_ButtonUp;
+	}
 	
 	void HandleEasyButtonOn_ButtonUp (string buttonName)
 	{

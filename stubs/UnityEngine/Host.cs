@@ -58,6 +58,16 @@ namespace UnityEngine
 		public static void SetSystemLanguage(SystemLanguage language) { Application.systemLanguage = language; }
 		public static bool quitRequested { get { return Application.quitRequested; } }
 
+		/// <summary>Draws the scene view's gizmos, as the editor does: every enabled script of an
+		/// active object gets OnDrawGizmos; what they draw replaces the last pass in Gizmos.</summary>
+		public static void DrawGizmos()
+		{
+			Gizmos.wireSpheres.Clear();
+			foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+				foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+					if (mb.enabled && !mb.destroyed) Engine.Send(mb, "OnDrawGizmos");
+		}
+
 		#region Input
 		/// <summary>Puts a finger down at a screen point; it begins next frame.</summary>
 		public static void TouchDown(Vector2 position, int fingerId = 0) { Input.Press(fingerId, position); }
@@ -107,6 +117,7 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.width = 960;
 			Screen.height = 600;
+			Screen.showCursor = true;
 			Debug.lines.Clear();
 		}
 

@@ -451,12 +451,18 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
-	/// <summary>Editor drawing aids; nothing is drawn, the colour is kept.</summary>
+	/// <summary>Editor drawing aids, drawn when the host draws the scene view's gizmos
+	/// (Host.DrawGizmos); the colour is kept and what is drawn is recorded, nothing is shown.</summary>
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
 
-		public static void DrawWireSphere(Vector3 center, float radius) { }
+		/// <summary>The wire spheres of the last gizmo pass: centre and radius.</summary>
+		public static readonly List<KeyValuePair<Vector3, float>> wireSpheres = new List<KeyValuePair<Vector3, float>>();
+
+		static Gizmos() { Engine.onReset.Add(() => { color = Color.white; wireSpheres.Clear(); }); }
+
+		public static void DrawWireSphere(Vector3 center, float radius) { wireSpheres.Add(new KeyValuePair<Vector3, float>(center, radius)); }
 	}
 	#endregion
 }
