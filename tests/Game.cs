@@ -13,6 +13,8 @@ public abstract class Game : IDisposable
 	protected Game()
 	{
 		Host.Reset();
+		// The queue's random picks repeat from run to run, so a failure can be replayed.
+		UnityEngine.Random.seed = 1;
 		Host.SetPlatform(RuntimePlatform.Android);
 		dataFolder = Path.Combine(Path.GetTempPath(), "tree-game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataFolder);
