@@ -133,14 +133,6 @@ public class AfterTreeTests : Game
 	#endregion
 
 	#region Helpers
-	/// <summary>Loads the level as the level select does and runs its first frames.</summary>
-	static void Play(string level)
-	{
-		ManagerValues.currentLevel = level;
-		Load(level);
-		Host.Step();
-	}
-
 	/// <summary>The files the social plugin stand-in wrote for the network.</summary>
 	string[] Outbox(string network, string pattern)
 	{

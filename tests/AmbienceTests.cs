@@ -24,14 +24,6 @@ public class AmbienceTests : Game
 		finally { Host.frameTime = frame; }
 	}
 
-	/// <summary>Loads the level as the level select does and runs its first frames.</summary>
-	static void Play(string level)
-	{
-		ManagerValues.currentLevel = level;
-		Load(level);
-		Host.Step();
-	}
-
 	/// <summary>The piece that can be picked up now.</summary>
 	static BranchAttach Current()
 	{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -30,6 +31,38 @@ public abstract class Game : IDisposable
 	{
 		Host.Reset();
 		try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+	}
+
+	/// <summary>Loads the level as the level select does and runs its first frames.</summary>
+	protected static void Play(string level)
+	{
+		ManagerValues.currentLevel = level;
+		Load(level);
+		Host.Step();
+	}
+
+	/// <summary>The queue's prefabs of the level loaded without its random queue.</summary>
+	protected GameObject[] prefabs;
+
+	/// <summary>The level without its random queue: the tests offer the pieces themselves.</summary>
+	protected void LoadWithoutQueue(string level)
+	{
+		ManagerValues.currentLevel = level;
+		Host.LoadScene(level);
+		var queue = UnityEngine.Object.FindObjectOfType<ManagerBranches>();
+		prefabs = queue.limbs.Concat(queue.branches).Concat(queue.sticks).Concat(queue.treats).ToArray();
+		UnityEngine.Object.DestroyImmediate(queue.gameObject);
+		Host.Step();
+	}
+
+	/// <summary>Puts a copy of the queue's prefab into the first slot as ManagerBranches does.</summary>
+	protected GameObject OfferPrefab(string name, bool mirrored)
+	{
+		var piece = (GameObject)UnityEngine.Object.Instantiate(prefabs.First(p => p.name == name), ManagerBranches.quePosition1, Quaternion.identity);
+		piece.SendMessage("SetQuePosition", 1);
+		if (mirrored) piece.SendMessage("FlipManually");
+		Host.Step();
+		return piece;
 	}
 
 	/// <summary>Loads a scene and runs its first frame.</summary>

@@ -78,7 +78,7 @@ public class LevelTests : Game
 	[InlineData("Limb01", true, 25f, -155f, false)]
 	public void APieceOverTheTrunk(string piece, bool mirrored, float x, float y, bool attached)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		Assert.Equal(attached, Drop(Offer(piece, mirrored), new Vector2(x, y)));
 		Assert.Equal(!attached, AudioController.IsPlaying("Slidewhistle"));
 	}
@@ -92,7 +92,7 @@ public class LevelTests : Game
 	[InlineData("Limb02", false, "ConnectEnd", false)]
 	public void APieceOverAPlacedLimb(string piece, bool mirrored, string target, bool attached)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		BranchAttach limb = Offer("Limb01", false);
 		Assert.True(Drop(limb, Spot(Find("TrunkTop"))));
 		Near(new Vector2(0f, -80f), Player.Connector(limb));
@@ -114,7 +114,7 @@ public class LevelTests : Game
 	[InlineData("Branch01", "Branch01", false)]
 	public void ASecondPieceAtAConnectionTakenInNearlyTheSameDirectionIsRefused(string first, string second, bool attached)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		Vector2 side = new Vector2(25f, -170f);
 		Assert.True(Drop(Offer(first, false), side));
 		Assert.Equal(attached, Drop(Offer(second, false), side));
@@ -125,7 +125,7 @@ public class LevelTests : Game
 	[InlineData(0.4f, false)]
 	public void ReleasedJustAfterLeavingAFittingSpotThePieceSnapsBackAndAttaches(float late, bool attached)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		BranchAttach limb = Offer("Limb01", false);
 		Vector2 side = new Vector2(25f, -170f);
 		Player.Pick(limb);
@@ -142,7 +142,7 @@ public class LevelTests : Game
 	[Fact]
 	public void AMirroredPieceMirrorsItsCollidersAndItsTip()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		BranchAttach limb = Offer("Limb01", true);
 		Assert.Equal(-50, limb.connectAngle);
 		Assert.All(limb.connectColliders, c => Assert.Equal(-50, c.GetComponent<ConnectionColliders>().colliderAngle));
@@ -159,35 +159,10 @@ public class LevelTests : Game
 	#endregion
 
 	#region Helpers
-	GameObject[] prefabs;
-
-	/// <summary>Loads the level as the level select does and runs its first frames.</summary>
-	static void Play(string level)
-	{
-		ManagerValues.currentLevel = level;
-		Load(level);
-		Host.Step();
-	}
-
-	/// <summary>The level without its random queue: the tests offer the pieces themselves.</summary>
-	void LoadWithoutQueue()
-	{
-		ManagerValues.currentLevel = "GameLevel05";
-		Host.LoadScene("GameLevel05");
-		var queue = Object.FindObjectOfType<ManagerBranches>();
-		prefabs = queue.limbs.Concat(queue.branches).Concat(queue.sticks).ToArray();
-		Object.DestroyImmediate(queue.gameObject);
-		Host.Step();
-	}
-
 	/// <summary>Puts a copy of the prefab into the first slot as ManagerBranches does.</summary>
 	BranchAttach Offer(string prefab, bool mirrored)
 	{
-		var piece = (GameObject)Object.Instantiate(prefabs.First(p => p.name == prefab), ManagerBranches.quePosition1, Quaternion.identity);
-		piece.SendMessage("SetQuePosition", 1);
-		if (mirrored) piece.SendMessage("FlipManually");
-		Host.Step();
-		return piece.GetComponent<BranchAttach>();
+		return OfferPrefab(prefab, mirrored).GetComponent<BranchAttach>();
 	}
 
 	/// <summary>Drops the piece with its connector over the point; says whether it attached.</summary>

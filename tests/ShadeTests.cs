@@ -12,7 +12,7 @@ public class ShadeTests : Game
 	[Fact]
 	public void APieceOverAPlantDarkensItsSunIconAndShakesIt()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		float shakenX = 0f;
 		ManagerEvents.PlantShakingHandler shaking = (x, y) => shakenX = x;
 		ManagerEvents.onPlantShaking += shaking;
@@ -28,7 +28,7 @@ public class ShadeTests : Game
 	[Fact]
 	public void ShadeGrowsTheMushroomUntilItGlowsAndLightsTheNearbyPlant()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		GameObject cap = Find("MushroomScaleMaster");
 		BranchAttach limb = Place("Limb01", false, Find("TrunkRight"));
 		Assert.Equal("SunTwentyPercent", Texture(Find("Plant02SunIcon")));
@@ -49,7 +49,7 @@ public class ShadeTests : Game
 	[Fact]
 	public void APlantShadedToDeathPopsUnderTheZoomedCameraAndRetryReloadsTheLevel()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		Camera camera = Camera.main;
 		GameObject touchRight = Find("Plant02Touch");
 		ShadeLeftPlant(5);
@@ -104,7 +104,7 @@ public class ShadeTests : Game
 	[Fact]
 	public void TouchingAPlantPlaysItsNoteShowsItsIconAndShoosButterfliesAndAMushroomBounces()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		GameObject icon = Find("Plant02SunIcon"), flower = Find("Plant02Flower"), cap = Find("MushroomCap");
 		Assert.True(Host.RunUntil(() => Alpha(icon) == 0f, 5f));
 		float shooedX = 0f;
@@ -134,7 +134,7 @@ public class ShadeTests : Game
 	[InlineData(250f, "SunTwentyPercent")]
 	public void ShadeIsCountedOnlyWithinRangeOfTheAttachPoint(float distance, string icon)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		BranchAttach limb = Place("Limb01", true, Find("TrunkLeft"), 0.1f);
 		Assert.True(limb.lightColliders[0].activeSelf);
 		ManagerEvents.CheckShadows(-150f + distance);
@@ -147,7 +147,7 @@ public class ShadeTests : Game
 	[InlineData(3, 1f, true)]
 	public void EachShadeStepGrowsTheMushroomAndItsColliderTogether(int checks, float scale, bool glowing)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel05");
 		Place("Limb01", false, Find("TrunkRight"), 0.1f);
 		for (int i = 1; i < checks; i++)
 		{
@@ -163,19 +163,6 @@ public class ShadeTests : Game
 	#endregion
 
 	#region Helpers
-	GameObject[] prefabs;
-
-	/// <summary>GameLevel05 without its random queue: the tests offer the pieces themselves.</summary>
-	void LoadWithoutQueue()
-	{
-		ManagerValues.currentLevel = "GameLevel05";
-		Host.LoadScene("GameLevel05");
-		var queue = Object.FindObjectOfType<ManagerBranches>();
-		prefabs = queue.limbs.Concat(queue.branches).Concat(queue.sticks).ToArray();
-		Object.DestroyImmediate(queue.gameObject);
-		Host.Step();
-	}
-
 	/// <summary>Touches the object and says whether the condition came true while the finger was
 	/// down; then lifts the finger.</summary>
 	static bool Touch(string name, Func<bool> condition)
@@ -191,10 +178,7 @@ public class ShadeTests : Game
 	/// connector over the spot and waits (by default until its light colliders are off again).</summary>
 	BranchAttach Place(string prefab, bool mirrored, GameObject spot, float wait = 1f)
 	{
-		var piece = (GameObject)Object.Instantiate(prefabs.First(p => p.name == prefab), ManagerBranches.quePosition1, Quaternion.identity);
-		piece.SendMessage("SetQuePosition", 1);
-		if (mirrored) piece.SendMessage("FlipManually");
-		Host.Step();
+		GameObject piece = OfferPrefab(prefab, mirrored);
 		int placed = ManagerValues.connectionsX.Length;
 		Player.Drop(piece.GetComponent<BranchAttach>(), new Vector2(spot.transform.position.x, spot.transform.position.y));
 		Host.Run(wait);

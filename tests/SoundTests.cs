@@ -166,13 +166,6 @@ public class SoundTests : Game
 	#endregion
 
 	#region Helpers
-	static void Play(string level)
-	{
-		ManagerValues.currentLevel = level;
-		Load(level);
-		Host.Step();
-	}
-
 	static Vector2 finger;
 
 	/// <summary>Puts a finger on the bare ground.</summary>

@@ -103,7 +103,7 @@ public class TreatTests : Game
 	[InlineData("TreatButterfly", "Flower", 0f, 0, "Tree", 60f, 0)]						// on a flower only
 	public void EachKindTakesItsOwnSpots(string kind, string tag, float perpendicular, int angle, string otherTag, float otherPerpendicular, int otherAngle)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel10");
 		Vector2 fits = new Vector2(-250f, 100f), other = new Vector2(-250f, 62f);	// side by side
 		Spot(tag, fits, perpendicular, angle);
 		Spot(otherTag, other, otherPerpendicular, otherAngle);
@@ -126,7 +126,7 @@ public class TreatTests : Game
 	[InlineData(35f, true)]
 	public void ATreatIsRefusedWithin25UnitsOfAnEarlierOne(float apart, bool attached)
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel10");
 		Vector2 tip = new Vector2(-250f, 100f);
 		Spot("ConnectColliderEnd", tip, 0f, 0, 40f);
 		Assert.True(DropAt(Offer("TreatNest"), tip));
@@ -138,7 +138,7 @@ public class TreatTests : Game
 	[Fact]
 	public void ABirdFliesOffByItselfAndWakesTheBeesItPassesOnItsWayBack()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel10");
 		var bird = (TreatBirdAttach)Offer("TreatBird");
 		Assert.True(DropAt(bird, Player.DropPoint(bird).Value));
 		Assert.True(DropAt(Offer("TreatBeeHive"), new Vector2(25f, -135f)));	// just above the bird
@@ -154,7 +154,7 @@ public class TreatTests : Game
 	[Fact]
 	public void APlantsDeathSendsTheWildlifeAway()
 	{
-		LoadWithoutQueue();
+		LoadWithoutQueue("GameLevel10");
 		var bird = (TreatBirdAttach)Offer("TreatBird");
 		Assert.True(DropAt(bird, Player.DropPoint(bird).Value));
 		var hive = (TreatBeeHiveAttach)Offer("TreatBeeHive");
@@ -170,15 +170,6 @@ public class TreatTests : Game
 	#endregion
 
 	#region Helpers
-	GameObject[] prefabs;
-
-	static void Play(string level)
-	{
-		ManagerValues.currentLevel = level;
-		Load(level);
-		Host.Step();
-	}
-
 	/// <summary>Builds the tree from the queue until a treat is the current piece.</summary>
 	static TreatAttach UntilTreat()
 	{
@@ -204,24 +195,10 @@ public class TreatTests : Game
 		throw new Xunit.Sdk.XunitException("no treat came");
 	}
 
-	/// <summary>A level with all five kinds, without its random queue: the tests offer the treats.</summary>
-	void LoadWithoutQueue()
-	{
-		ManagerValues.currentLevel = "GameLevel10";
-		Host.LoadScene("GameLevel10");
-		var queue = Object.FindObjectOfType<ManagerBranches>();
-		prefabs = queue.treats;
-		Object.DestroyImmediate(queue.gameObject);
-		Host.Step();
-	}
-
 	/// <summary>Puts a copy of the treat's prefab into the first slot, unmirrored.</summary>
 	TreatAttach Offer(string kind)
 	{
-		var treat = (GameObject)Object.Instantiate(prefabs.First(p => p.name == kind), new Vector3(380f, 40f, -270f), Quaternion.identity);
-		treat.SendMessage("SetQuePosition", 1);
-		Host.Step();
-		return treat.GetComponent<TreatAttach>();
+		return OfferPrefab(kind, false).GetComponent<TreatAttach>();
 	}
 
 	/// <summary>An attachment collider (or a flower) at the point.</summary>

@@ -247,13 +247,6 @@ public class TutorialTests : Game
 	#endregion
 
 	#region Helpers
-	static void Play(string level)
-	{
-		ManagerValues.currentLevel = level;
-		Load(level);
-		Host.Step();
-	}
-
 	/// <summary>Drags the bare ground a little, as a player looking around.</summary>
 	static void Scroll()
 	{
