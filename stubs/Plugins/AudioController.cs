@@ -129,8 +129,6 @@ public class AudioObject : MonoBehaviour
 	public float volume { get; set; } = 1f;
 	/// <summary>The volume heard: volume times the current fade.</summary>
 	public float volumeTotal { get { return volume * fade; } }
-	/// <summary>Seconds into the clip.</summary>
-	public float audioTime { get { return time; } }
 
 	internal bool stopping { get { return stopped || fadeEnd == FadeEnd.Stop; } }
 

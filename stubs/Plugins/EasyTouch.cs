@@ -33,7 +33,6 @@ public static class EasyTouch
 	sealed class Finger
 	{
 		internal Vector2 startPosition;
-		internal float startTime;
 		internal GameObject pickObject;
 		internal EasyButton button;
 		internal bool dragging;
@@ -63,7 +62,7 @@ public static class EasyTouch
 				Ray ray = default(Ray);
 				Camera cam = Camera.main;
 				if (cam != null) ray = cam.ScreenPointToRay(new Vector3(t.position.x, t.position.y, 0f));
-				f = new Finger { startPosition = t.position, startTime = Time.realtimeSinceStartup };
+				f = new Finger { startPosition = t.position };
 				if (cam != null)
 				{
 					f.pickObject = Pick(ray);
@@ -122,7 +121,6 @@ public static class EasyTouch
 			position = t.position,
 			startPosition = f.startPosition,
 			deltaPosition = t.deltaPosition,
-			actionTime = Time.realtimeSinceStartup - f.startTime,
 			pickObject = f.pickObject,
 		};
 	}
@@ -151,8 +149,6 @@ public class Gesture
 	public Vector2 startPosition;
 	/// <summary>Screen movement since the last frame.</summary>
 	public Vector2 deltaPosition;
-	/// <summary>Seconds since the touch began.</summary>
-	public float actionTime;
 	/// <summary>The object under the finger when the touch began; kept for the whole touch.</summary>
 	public GameObject pickObject;
 

@@ -78,18 +78,14 @@ public abstract class Singleton<T> : EventDispatcher where T : EventDispatcher
 /// are not rebuilt, so nothing raises it here.</summary>
 public class SPFacebook : Singleton<SPFacebook>
 {
-	public bool IsInited { get; private set; }
-
-	public void Init() { IsInited = true; }
+	public void Init() { }
 }
 
 /// <summary>Twitter. Raises "post_succeeded" / "post_failed" for shares made through
 /// SPShareUtility.</summary>
 public class SPTwitter : Singleton<SPTwitter>
 {
-	public bool IsInited { get; private set; }
-
-	public void Init() { IsInited = true; }
+	public void Init() { }
 }
 
 /// <summary>

@@ -56,7 +56,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Plays clips. A clip plays from Play until Stop, or until its length (at this pitch) has
+	/// Plays clips. A clip plays from Play until Stop, or until its length has
 	/// passed on the listener's clock unless <c>loop</c> is set; a clip of length 0 counts as
 	/// 1 s. With playOnAwake it starts when its object is first active in the scene. One-shots
 	/// are recorded in <see cref="oneShots"/>.
@@ -73,7 +73,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool mute { get; set; }
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
@@ -93,8 +92,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				float len = clip.length > 0f ? clip.length : 1f;
-				return pitch == 0f ? float.PositiveInfinity : len / Mathf.Abs(pitch);
+				return clip.length > 0f ? clip.length : 1f;
 			}
 		}
 

@@ -21,9 +21,7 @@ namespace UnityEngine
 		float? size;
 
 		public bool orthographic = true;
-		public float fieldOfView = 60f;
 		public float depth;
-		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public int cullingMask = -1;
 
 		/// <summary>Half the view's height in world units; Screen.height / 2 until a script sets it.</summary>
@@ -33,8 +31,6 @@ namespace UnityEngine
 			set { size = value; }
 		}
 		public float aspect { get { return Screen.width / (float)Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		/// <summary>The first enabled camera on an active scene object tagged "MainCamera", else the
 		/// first enabled camera on an active scene object.</summary>

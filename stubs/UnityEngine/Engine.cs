@@ -430,7 +430,6 @@ namespace UnityEngine
 		{
 			Input.Init();
 			frameCount++;
-			Time.unscaledDeltaTime = dt;
 			Time.realtimeSinceStartup += dt;
 			float scaled = dt * Time.timeScale;
 			Time.time += scaled;
@@ -518,7 +517,6 @@ namespace UnityEngine
 			objects.RemoveAll(g => g.destroyed || IsAsset(g));
 			destroyQueue.RemoveAll(p => p.target.destroyed);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = sceneOrder.IndexOf(name);
 			Time.timeSinceLevelLoad = 0f;
 			int first = objects.Count;
 			building = true;
@@ -544,7 +542,6 @@ namespace UnityEngine
 			fixedAccumulator = 0f;
 			Time.Reset();
 			Application.loadedLevelName = "";
-			Application.loadedLevel = -1;
 			foreach (Action a in onReset.ToList()) a();
 		}
 		#endregion
@@ -554,18 +551,15 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Engine.frameCount; } }
-		public static float fixedTime { get { return time; } }
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = timeSinceLevelLoad = realtimeSinceStartup = 0f;
+			deltaTime = time = timeSinceLevelLoad = realtimeSinceStartup = 0f;
 			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
 		}
@@ -579,28 +573,17 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; } = -1;
 		public static string persistentDataPath { get; internal set; } = System.IO.Path.GetTempPath();
 		public static string dataPath { get; internal set; } = System.IO.Path.GetTempPath();
 		public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
 		/// <summary>The game is a mobile game built for Android; the host may set another platform.</summary>
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static int levelCount { get { return Engine.sceneOrder.Count; } }
-		public static int targetFrameRate { get; set; } = -1;
 		/// <summary>Set once the game asks to quit; the host reads it.</summary>
 		public static bool quitRequested { get; internal set; }
 
 		/// <summary>Loads the level at the end of this frame.</summary>
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
-		public static void LoadLevel(int index)
-		{
-			if (index >= 0 && index < Engine.sceneOrder.Count) LoadLevel(Engine.sceneOrder[index]);
-			else Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
-		}
 		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	/// <summary>Logging; the host can read what was logged.</summary>
@@ -608,26 +591,13 @@ namespace UnityEngine
 	{
 		/// <summary>Every line logged, errors marked "Error: ", exceptions "Exception: ".</summary>
 		public static readonly List<string> lines = new List<string>();
-		/// <summary>Whether lines are also written to the console.</summary>
-		public static bool echo;
 
 		static void Write(string line)
 		{
 			lines.Add(line);
-			if (echo) Console.WriteLine(line);
 		}
 		public static void Log(object message) { Write(message?.ToString() ?? "Null"); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Write("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Write("Exception: " + e); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return true; } }
 	}
 }

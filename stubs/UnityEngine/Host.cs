@@ -131,9 +131,7 @@ namespace UnityEngine
 		public static int width { get; internal set; } = 960;
 		public static int height { get; internal set; } = 600;
 		public static bool showCursor { get; set; } = true;
-		public static float dpi { get { return 160f; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
@@ -146,7 +144,6 @@ namespace UnityEngine
 		public Vector2 position { get; internal set; }
 		public Vector2 deltaPosition { get; internal set; }
 		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -179,23 +176,16 @@ namespace UnityEngine
 
 		public static Touch[] touches { get { return current; } }
 		public static int touchCount { get { return current.Length; } }
-		public static Touch GetTouch(int index) { return current[index]; }
 		public static Vector3 mousePosition { get { return mousePos; } }
 		public static Vector3 acceleration { get; internal set; } = new Vector3(0f, 0f, -1f);
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool anyKeyDown { get { return keysDown.Count > 0; } }
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 		/// <summary>By key name, as "f9" or "escape".</summary>
 		public static bool GetKeyDown(string name)
 		{
 			return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode key) && GetKeyDown(key);
 		}
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseHeld && !mouseHeldBefore; }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseHeldBefore; }
 
 		internal static void Press(int id, Vector2 position)
 		{
@@ -230,7 +220,7 @@ namespace UnityEngine
 				if (f.reported)
 					f.phase = f.ending ?? (f.position != f.lastPosition ? TouchPhase.Moved : TouchPhase.Stationary);
 				f.reported = true;
-				list.Add(new Touch { fingerId = f.id, position = f.position, deltaPosition = f.position - f.lastPosition, deltaTime = Time.deltaTime, tapCount = 1, phase = f.phase });
+				list.Add(new Touch { fingerId = f.id, position = f.position, deltaPosition = f.position - f.lastPosition, deltaTime = Time.deltaTime, phase = f.phase });
 				f.lastPosition = f.position;
 			}
 			current = list.ToArray();

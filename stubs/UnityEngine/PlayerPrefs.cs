@@ -48,11 +48,6 @@ namespace UnityEngine
 		{
 			if (Values.Remove(key)) Write();
 		}
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Write();
-		}
 		/// <summary>Every change is already on disk; writes the file again.</summary>
 		public static void Save() { Write(); }
 

@@ -92,8 +92,6 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		/// <summary>The named colour; clear black (0,0,0,0) for one never set, as Unity gives for an unknown property.</summary>
 		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
@@ -102,16 +100,7 @@ namespace UnityEngine
 		public void SetFloat(string propertyName, float value) { floats = floats.SetItem(propertyName, value); }
 		public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out Texture t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { textures = textures.SetItem(propertyName, texture); }
-		public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets = offsets.SetItem(propertyName, offset); }
-		public Vector2 GetTextureScale(string propertyName) { return scales.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.one; }
-		public void SetTextureScale(string propertyName, Vector2 scale) { scales = scales.SetItem(propertyName, scale); }
 
-		/// <summary>Whether the material has a value of that name (shaders' property lists are not kept).</summary>
-		public bool HasProperty(string propertyName)
-		{
-			return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName);
-		}
 	}
 
 	/// <summary>
@@ -348,11 +337,9 @@ namespace UnityEngine
 		float rate = 10f;
 		public bool enableEmission { get { return emission; } set { Advance(); emission = value; } }
 		bool emission = true;
-		public float startLifetime { get { return lifetime; } set { Advance(); lifetime = value; } }
 		float lifetime = 5f;
 		public float startSize { get; set; } = 1f;
 		public float startSpeed { get; set; } = 5f;
-		public Color startColor { get; set; } = Color.white;
 		public float gravityModifier { get; set; }
 		/// <summary>Seconds one cycle lasts; a system that does not loop emits for this long after Play.</summary>
 		public float duration { get; set; } = 5f;
@@ -368,17 +355,6 @@ namespace UnityEngine
 				Wake();
 				if (!playing || gameObjectRef == null || !gameObjectRef.activeInHierarchy) return false;
 				return loop || Time.time < playStart + duration + lifetime;
-			}
-		}
-
-		/// <summary>The particles alive now.</summary>
-		public int particleCount
-		{
-			get
-			{
-				Wake();
-				Advance();
-				return Mathf.RoundToInt(alive);
 			}
 		}
 
