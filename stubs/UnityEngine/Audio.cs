@@ -63,8 +63,8 @@ namespace UnityEngine
 	/// </summary>
 	public class AudioSource : Behaviour
 	{
-		[NoClone] bool awoken, playing, paused;
-		[NoClone] float startClock, pausedElapsed;
+		[NoClone] bool awoken, playing;
+		[NoClone] float startClock;
 
 		/// <summary>Every clip given to PlayOneShot, in order, so the host can see what was played.</summary>
 		public readonly List<AudioClip> oneShots = new List<AudioClip>();
@@ -96,27 +96,18 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Plays the clip from the start, or on from where Pause left it.</summary>
+		/// <summary>Plays the clip from the start.</summary>
 		public void Play()
 		{
 			Wake();
-			startClock = AudioListener.clock - (paused ? pausedElapsed : 0f);
+			startClock = AudioListener.clock;
 			playing = true;
-			paused = false;
 		}
 
 		public void Stop()
 		{
 			Wake();
-			playing = paused = false;
-		}
-
-		public void Pause()
-		{
-			if (!isPlaying) return;
-			pausedElapsed = AudioListener.clock - startClock;
 			playing = false;
-			paused = true;
 		}
 
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }

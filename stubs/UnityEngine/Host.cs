@@ -131,10 +131,7 @@ namespace UnityEngine
 		public static int width { get; internal set; } = 960;
 		public static int height { get; internal set; } = 600;
 		public static bool showCursor { get; set; } = true;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
-
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -175,7 +172,6 @@ namespace UnityEngine
 		internal static void Init() { }
 
 		public static Touch[] touches { get { return current; } }
-		public static int touchCount { get { return current.Length; } }
 		public static Vector3 mousePosition { get { return mousePos; } }
 		public static Vector3 acceleration { get; internal set; } = new Vector3(0f, 0f, -1f);
 

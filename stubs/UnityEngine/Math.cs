@@ -64,7 +64,6 @@ namespace UnityEngine
 			return new Vector2(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t);
 		}
 
-
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
@@ -91,7 +90,6 @@ namespace UnityEngine
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 		}
-
 	}
 
 	/// <summary>A 3D vector of floats with Unity's semantics (left-handed, y up, z forward).</summary>
@@ -214,7 +212,6 @@ namespace UnityEngine
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 		}
-
 	}
 
 	/// <summary>A rotation quaternion with Unity's conventions (Euler order: Z, then X, then Y; degrees).</summary>
@@ -453,7 +450,6 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 
-
 		public static bool operator ==(Color lhs, Color rhs)
 		{
 			float dr = lhs.r - rhs.r, dg = lhs.g - rhs.g, db = lhs.b - rhs.b, da = lhs.a - rhs.a;
@@ -461,7 +457,6 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
-
 
 		public override bool Equals(object other)
 		{
@@ -557,7 +552,6 @@ namespace UnityEngine
 			t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
 		}
-
 	}
 
 	/// <summary>Random number generation backed by one shared System.Random.</summary>
@@ -602,7 +596,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
 	}
 
 	/// <summary>A 2D rectangle given by position and size.</summary>

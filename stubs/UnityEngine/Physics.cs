@@ -300,14 +300,6 @@ namespace UnityEngine
 		{
 			return Cast(origin, direction.normalized, out hitInfo, distance, layerMask);
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(origin, direction.normalized, out RaycastHit _, distance, layerMask);
-		}
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(ray.origin, ray.direction, out RaycastHit _, distance, layerMask);
-		}
 
 		/// <summary>The nearest hit within the distance on a collider whose object's layer is in the mask.</summary>
 		static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)

@@ -30,13 +30,6 @@ namespace UnityEngine
 		}
 		public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			return Values.TryGetValue(key, out var v) && v.Key == 'f' ? float.Parse(v.Value, CultureInfo.InvariantCulture) : defaultValue;
-		}
-		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
-
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue)
 		{
@@ -48,8 +41,6 @@ namespace UnityEngine
 		{
 			if (Values.Remove(key)) Write();
 		}
-		/// <summary>Every change is already on disk; writes the file again.</summary>
-		public static void Save() { Write(); }
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, FileName); } }
 

@@ -60,17 +60,14 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A material: a shader and its named properties (colours, floats, textures with offset and
-	/// scale). The property tables are immutable values, so a copy (or Instantiate) never shares
+	/// A material: a shader and its named properties (colours and
+	/// textures). The property tables are immutable values, so a copy (or Instantiate) never shares
 	/// changes with its source.
 	/// </summary>
 	public class Material : Object
 	{
 		ImmutableDictionary<string, Color> colors = ImmutableDictionary<string, Color>.Empty;
-		ImmutableDictionary<string, float> floats = ImmutableDictionary<string, float>.Empty;
 		ImmutableDictionary<string, Texture> textures = ImmutableDictionary<string, Texture>.Empty;
-		ImmutableDictionary<string, Vector2> offsets = ImmutableDictionary<string, Vector2>.Empty;
-		ImmutableDictionary<string, Vector2> scales = ImmutableDictionary<string, Vector2>.Empty;
 		/// <summary>The renderer this material is the per-renderer instance of, if any.</summary>
 		[NoClone] internal Renderer owner;
 
@@ -82,25 +79,18 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			colors = source.colors;
-			floats = source.floats;
 			textures = source.textures;
-			offsets = source.offsets;
-			scales = source.scales;
 		}
 
 		public Shader shader { get; set; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		/// <summary>The named colour; clear black (0,0,0,0) for one never set, as Unity gives for an unknown property.</summary>
 		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
 		public void SetColor(string propertyName, Color color) { colors = colors.SetItem(propertyName, color); }
-		public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float f) ? f : 0f; }
-		public void SetFloat(string propertyName, float value) { floats = floats.SetItem(propertyName, value); }
 		public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out Texture t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { textures = textures.SetItem(propertyName, texture); }
-
 	}
 
 	/// <summary>
@@ -311,11 +301,6 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		RenderTexture() { }
-		public RenderTexture(int width, int height, int depth)
-		{
-			w = width;
-			h = height;
-		}
 	}
 	#endregion
 
