@@ -69,7 +69,7 @@ public static class EasyTouch
 					f.button = EasyButton.HitTest(ray);
 				}
 				fingers[t.fingerId] = f;
-				Raise(On_TouchStart, h => ((TouchStartHandler)h)(Make(t, f, touches.Length)));
+				Raise(On_TouchStart, h => ((TouchStartHandler)h)(Make(t, f)));
 				continue;
 			}
 			// A touch whose start this step did not see is not a gesture.
@@ -78,25 +78,25 @@ public static class EasyTouch
 			{
 				case TouchPhase.Moved:
 				case TouchPhase.Stationary:
-					Raise(On_TouchDown, h => ((TouchDownHandler)h)(Make(t, f, touches.Length)));
+					Raise(On_TouchDown, h => ((TouchDownHandler)h)(Make(t, f)));
 					if (!f.dragging && (t.position - f.startPosition).magnitude > dragThreshold)
 					{
 						f.dragging = true;
-						Raise(On_DragStart, h => ((DragStartHandler)h)(Make(t, f, touches.Length)));
-						Raise(On_Drag, h => ((DragHandler)h)(Make(t, f, touches.Length)));
+						Raise(On_DragStart, h => ((DragStartHandler)h)(Make(t, f)));
+						Raise(On_Drag, h => ((DragHandler)h)(Make(t, f)));
 					}
 					else if (f.dragging && t.deltaPosition != Vector2.zero)
-						Raise(On_Drag, h => ((DragHandler)h)(Make(t, f, touches.Length)));
+						Raise(On_Drag, h => ((DragHandler)h)(Make(t, f)));
 					break;
 				case TouchPhase.Ended:
 					fingers.Remove(t.fingerId);
-					if (f.dragging) Raise(On_DragEnd, h => ((DragEndHandler)h)(Make(t, f, touches.Length)));
-					Raise(On_TouchUp, h => ((TouchUpHandler)h)(Make(t, f, touches.Length)));
+					if (f.dragging) Raise(On_DragEnd, h => ((DragEndHandler)h)(Make(t, f)));
+					Raise(On_TouchUp, h => ((TouchUpHandler)h)(Make(t, f)));
 					if (f.button != null) f.button.Release();
 					break;
 				case TouchPhase.Canceled:
 					fingers.Remove(t.fingerId);
-					Raise(On_Cancel, h => ((TouchCancelHandler)h)(Make(t, f, touches.Length)));
+					Raise(On_Cancel, h => ((TouchCancelHandler)h)(Make(t, f)));
 					break;
 			}
 		}
@@ -112,12 +112,11 @@ public static class EasyTouch
 		return Physics.Raycast(ray, out hit, Mathf.Infinity, mask) ? hit.collider.gameObject : null;
 	}
 
-	static Gesture Make(Touch t, Finger f, int count)
+	static Gesture Make(Touch t, Finger f)
 	{
 		return new Gesture
 		{
 			fingerIndex = t.fingerId,
-			touchCount = count,
 			position = t.position,
 			startPosition = f.startPosition,
 			deltaPosition = t.deltaPosition,
@@ -142,7 +141,6 @@ public static class EasyTouch
 public class Gesture
 {
 	public int fingerIndex;
-	public int touchCount;
 	/// <summary>Screen position of the finger now.</summary>
 	public Vector2 position;
 	/// <summary>Screen position where the touch began.</summary>
