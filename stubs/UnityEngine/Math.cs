@@ -495,8 +495,13 @@ namespace UnityEngine
 	/// <summary>Random number generation backed by one shared System.Random.</summary>
 	public sealed class Random
 	{
-		private static int s_Seed = Environment.TickCount;
-		private static System.Random s_Rng = new System.Random(s_Seed);
+		private static System.Random s_Rng = new System.Random(Environment.TickCount);
+
+		/// <summary>Setting it restarts the sequence from that seed.</summary>
+		public static int seed
+		{
+			set { s_Rng = new System.Random(value); }
+		}
 
 		/// <summary>A random float in [0, 1] (both ends inclusive).</summary>
 		public static float value
