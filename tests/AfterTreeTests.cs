@@ -141,15 +141,5 @@ public class AfterTreeTests : Game
 	}
 
 	/// <summary>Drops each current piece where it fits until the tree is finished.</summary>
-	static void FinishTree()
-	{
-		while (!ManagerValues.treeFinished)
-		{
-			Assert.True(Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f));
-			GamePieceAttach piece = Player.CurrentPieceOrTreat();
-			Player.Drop(piece, Player.DropPoint(piece).Value);
-			Host.RunUntil(() => ManagerValues.treeFinished, 0.8f);
-		}
-	}
 	#endregion
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// Starts each test on a fresh engine with the game's scenes registered and its saved data in
@@ -39,6 +40,18 @@ public abstract class Game : IDisposable
 		ManagerValues.currentLevel = level;
 		Load(level);
 		Host.Step();
+	}
+
+	/// <summary>Drops each current piece (or treat) where it fits until the tree is finished.</summary>
+	protected static void FinishTree()
+	{
+		while (!ManagerValues.treeFinished)
+		{
+			Assert.True(Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f));
+			GamePieceAttach piece = Player.CurrentPieceOrTreat();
+			Player.Drop(piece, Player.DropPoint(piece).Value);
+			Host.RunUntil(() => ManagerValues.treeFinished, 0.8f);
+		}
 	}
 
 	/// <summary>The queue's prefabs of the level loaded without its random queue.</summary>

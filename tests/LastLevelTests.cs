@@ -12,13 +12,7 @@ public class LastLevelTests : Game
 		Load("GameLevel34");
 		Host.Step();
 		Assert.True(ManagerValues.isLastLevelGlobal);
-		while (!ManagerValues.treeFinished)
-		{
-			Assert.True(Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f));
-			GamePieceAttach piece = Player.CurrentPieceOrTreat();
-			Player.Drop(piece, Player.DropPoint(piece).Value);
-			Host.Run(0.8f);
-		}
+		FinishTree();
 		Assert.Null(GameObject.Find("Key"));
 		Assert.True(Host.RunUntil(() => GameObject.Find("Key") != null && GameObject.Find("Key").layer == Scenes.EasyTouchLayer, 4f));
 		return Find("Key");

@@ -33,7 +33,7 @@ public class LevelTests : Game
 		Assert.True(Host.RunUntil(() => Current() == queue[1], 2f));
 		Assert.Single(ManagerValues.connectionsX);
 
-		BuildUntilFinished();
+		FinishTree();
 		Assert.True(ManagerLevels.completedLevels[3]);
 		Assert.True(File.Exists(Path.Combine(dataFolder, "levelInfo.dat")));
 		Host.Run(1.5f);
@@ -50,7 +50,7 @@ public class LevelTests : Game
 		Play(level);
 		GameObject button = Find("ButtonNextTree");
 		Assert.False(button.renderer.enabled);
-		BuildUntilFinished();
+		FinishTree();
 		Assert.True(Host.RunUntil(() => button.collider.enabled, 2f));
 		Host.Run(1.5f);
 		float alpha = Alpha(button);
@@ -191,16 +191,5 @@ public class LevelTests : Game
 			.Where(p => p.transform.parent.name == "ParentQue").OrderBy(p => p.transform.position.y).ToArray();
 	}
 
-	/// <summary>Drops each current piece (or treat) where it fits until the tree is finished.</summary>
-	static void BuildUntilFinished()
-	{
-		while (!ManagerValues.treeFinished)
-		{
-			Host.RunUntil(() => Player.CurrentPieceOrTreat() != null, 2f);
-			GamePieceAttach piece = Player.CurrentPieceOrTreat();
-			Player.Drop(piece, Player.DropPoint(piece).Value);
-			Host.Run(0.8f);
-		}
-	}
 	#endregion
 }
