@@ -211,6 +211,7 @@ public static class Scenes
 		pause.upTexture = Art("PauseUp");
 		pause.hoverTexture = Art("PauseHover");
 		var controller = pause.pauseController = pause.gameObject.AddComponent<EleckTek.PauseController>();
+		Object.FindObjectOfType<MusicControl>().pauseController = controller;
 
 		GameObject display = Quad("PauseDisplay", new Vector3(0f, 0f, -600f), new Vector2(960f, 600f), 0.3f, false);
 		Transform menu = Make("PauseGroup", new Vector3(0f, 60f, -610f), display.transform).transform;
@@ -303,7 +304,7 @@ public static class Scenes
 
 	/// <summary>A game level's ground and sound: the environment plane behind everything, whose
 	/// collider takes the drags that scroll the camera; the level's music; MusicControl, which
-	/// pauses the audio while the game is muted.</summary>
+	/// pauses the audio while the game is muted or paused.</summary>
 	static void GroundAndSound()
 	{
 		Quad("Ground", new Vector3(0f, 0f, 500f), new Vector2(1400f, 600f), 0.5f, true).AddComponent<GroundScroll>();

@@ -18,8 +18,8 @@ namespace EleckTek
 		
 		#region Unity Methods
 		/// <summary>
-		/// Runs after every Update, so it also holds the pause over scripts that set the audio
-		/// from the mute flag each frame.
+		/// Runs after every Update, so the pause takes hold in the frame it is switched on; from then
+		/// on MusicControl, which sets the audio each frame, keeps it.
 		/// </summary>
 		private void LateUpdate()
 		{

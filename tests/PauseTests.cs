@@ -56,6 +56,21 @@ public class PauseTests : Game
 	}
 
 	[Fact]
+	public void ASoundStartedBeforeThePauseHoldsThroughItAndFinishesOnResume()
+	{
+		Play("GameLevel05");
+		Host.Run(1f);
+		Tap("Plant01Touch");
+		Tap("PauseIcon");
+		Host.Run(3f);
+		Assert.True(AudioListener.pause);
+		Assert.NotEmpty(AudioController.GetPlayingAudioObjects("Note01"));
+		Tap("ResumeButton");
+		Host.Run(2.1f);
+		Assert.Empty(AudioController.GetPlayingAudioObjects("Note01"));
+	}
+
+	[Fact]
 	public void HelpSwapsWithTheIconsAndSettingsCloseOnATouchOutside()
 	{
 		Load("GameLevel05");

@@ -152,6 +152,20 @@ public class SoundTests : Game
 		Assert.Empty(Find("ManagerSound").audio.oneShots);
 	}
 
+	[Fact]
+	public void TheLevelMusicHoldsWhileEverythingIsMutedAndGoesOnOnceUnmuted()
+	{
+		Play("GameLevel05");
+		ManagerValues.gameMuted = true;
+		Host.Step();
+		float faded = Live("LevelMusic").volumeTotal;
+		Host.Run(2f);
+		Assert.Equal(faded, Live("LevelMusic").volumeTotal);
+		ManagerValues.gameMuted = false;
+		Host.Run(1.1f);
+		Assert.Equal(1f, Live("LevelMusic").volumeTotal);
+	}
+
 	[Theory]
 	[InlineData("GameLevel33", false)]
 	[InlineData("GameLevel34", true)]

@@ -95,7 +95,7 @@ public class AudioController : MonoBehaviour
 		var a = go.AddComponent<AudioObject>();
 		KeyValuePair<float, bool> clip;
 		if (!clips.TryGetValue(audioID, out clip)) clip = new KeyValuePair<float, bool>(DefaultClipLength, isMusic);
-		a.Init(audioID, volume, delay, startTime, clip.Key, clip.Value, isMusic);
+		a.Init(audioID, volume, delay, startTime, clip.Key, clip.Value);
 		live.RemoveAll(o => !o);
 		live.Add(a);
 		return a;
@@ -109,8 +109,8 @@ public class AudioController : MonoBehaviour
 }
 
 /// <summary>
-/// One play of an audio id. Its time runs with Time.deltaTime (frozen while paused, and for
-/// non-music while AudioListener.pause); once it stops (Stop, or the clip's end when not looping)
+/// One play of an audio id. Its time runs with Time.deltaTime (frozen while paused, and while
+/// AudioListener.pause); once it stops (Stop, or the clip's end when not looping)
 /// its GameObject is destroyed.
 /// </summary>
 public class AudioObject : MonoBehaviour
@@ -119,7 +119,7 @@ public class AudioObject : MonoBehaviour
 
 	string id;
 	float length, delay, time;
-	bool loop, music, paused, stopped;
+	bool loop, paused, stopped;
 	float fade = 1f, fadeFrom, fadeTo = 1f, fadeTime, fadeElapsed;
 	FadeEnd fadeEnd;
 
@@ -132,14 +132,13 @@ public class AudioObject : MonoBehaviour
 
 	internal bool stopping { get { return stopped || fadeEnd == FadeEnd.Stop; } }
 
-	internal void Init(string audioID, float volume, float delay, float startTime, float length, bool loop, bool isMusic)
+	internal void Init(string audioID, float volume, float delay, float startTime, float length, bool loop)
 	{
 		id = audioID;
 		this.volume = volume;
 		this.delay = delay;
 		this.length = length;
 		this.loop = loop;
-		music = isMusic;
 		time = length > 0f && loop ? startTime % length : startTime;
 	}
 
@@ -215,7 +214,7 @@ public class AudioObject : MonoBehaviour
 
 	void Update()
 	{
-		if (stopped || paused || (!music && AudioListener.pause)) return;
+		if (stopped || paused || AudioListener.pause) return;
 		float dt = Time.deltaTime;
 		if (!AdvanceFade(dt) || paused) return;
 		if (delay > 0f)
