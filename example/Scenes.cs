@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-	/// <summary>The layer EasyTouch also picks on.</summary>
+	/// <summary>The layer EasyTouch picks on.</summary>
 	public const int EasyTouchLayer = 8;
 
 	/// <summary>Registers every scene with the host.</summary>
@@ -103,6 +103,7 @@ public static class Scenes
 	{
 		MainMenu();
 		GameObject background = Quad("LogoBackground", new Vector3(0f, 0f, -700f), new Vector2(960f, 600f), 0.5f, true);
+		background.layer = EasyTouchLayer;
 		GameObject logoText = Quad("LogoText", new Vector3(0f, 40f, -710f), new Vector2(500f, 120f), 0.5f, false);
 		if (Application.platform == RuntimePlatform.Android)
 		{
@@ -117,7 +118,9 @@ public static class Scenes
 			logo.textOblavik = logoText;
 			logo.textPresents = Quad("PresentsText", new Vector3(0f, -60f, -710f), new Vector2(300f, 60f), 0.5f, false);
 		}
-		Quad("Splash", new Vector3(0f, 0f, -600f), new Vector2(960f, 600f), 0.5f, true).AddComponent<SplashScreenFade>();
+		GameObject splash = Quad("Splash", new Vector3(0f, 0f, -600f), new Vector2(960f, 600f), 0.5f, true);
+		splash.layer = EasyTouchLayer;
+		splash.AddComponent<SplashScreenFade>();
 	}
 
 	/// <summary>The main menu: Play goes to the level select, Quit leaves.</summary>
@@ -307,7 +310,9 @@ public static class Scenes
 	/// pauses the audio while the game is muted or paused.</summary>
 	static void GroundAndSound()
 	{
-		Quad("Ground", new Vector3(0f, 0f, 500f), new Vector2(1400f, 600f), 0.5f, true).AddComponent<GroundScroll>();
+		GameObject ground = Quad("Ground", new Vector3(0f, 0f, 500f), new Vector2(1400f, 600f), 0.5f, true);
+		ground.layer = EasyTouchLayer;
+		ground.AddComponent<GroundScroll>();
 		SoundAndMusic("LevelMusic");
 		Make("MusicControl", Vector3.zero).AddComponent<MusicControl>();
 	}
@@ -396,6 +401,7 @@ public static class Scenes
 	static GameObject Piece(string name, string type, int leaves, int angle, int size, float length, float iconScale, System.Type script = null)
 	{
 		GameObject piece = Host.Prefab(name);
+		piece.layer = EasyTouchLayer;
 		piece.AddComponent<SphereCollider>().radius = 40f;
 		var attach = (BranchAttach)piece.AddComponent(script ?? typeof(BranchAttach));
 		attach.branchType = type;
@@ -417,10 +423,10 @@ public static class Scenes
 		if (size > 1)
 		{
 			ConnectionColliders body = Connection("ConnectBody", "ConnectColliderBody", piece.transform, new Vector3(0f, 0f, 150f), length * 0.12f, size - 1);
-			ConnectionColliders end = Connection("ConnectEnd", "ConnectColliderEnd", piece.transform, along * 0.4f + new Vector3(0f, 0f, 150f), length * 0.1f, size - 1);
+			ConnectionColliders end = Connection("ConnectEnd", "ConnectColliderEnd", piece.transform, along * 0.45f + new Vector3(0f, 0f, 150f), length * 0.1f, size - 1);
 			body.colliderAngle = end.colliderAngle = angle;
 			end.isEndPoint = end.isLocal = true;
-			end.endPointOffset = along * 0.1f;
+			end.endPointOffset = along * 0.05f;
 			end.limbLengthBonus = ManagerValues.limbLengthBonusStep;
 			attach.connectColliders = new[] { body.gameObject, end.gameObject };
 		}
@@ -708,6 +714,7 @@ public static class Scenes
 	{
 		GameObject treat = Host.Prefab(name);
 		treat.tag = tag;
+		treat.layer = EasyTouchLayer;
 		treat.AddComponent<SphereCollider>().radius = 40f;
 		var attach = treat.AddComponent<T>();
 		attach.treatType = treatType;

@@ -35,6 +35,24 @@ public class AfterTreeTests : Game
 	}
 
 	[Fact]
+	public void TheTreatRewardCannotBeTakenUntilItHasLanded()
+	{
+		Play("GameLevel14");
+		GameObject treat = Find("Treat");
+		FinishTree();
+		Host.Run(0.5f);
+		Tap("Treat");
+		Assert.True(Host.RunUntil(() => treat.renderer.enabled, 2f));
+		Host.Run(0.3f);
+		Tap("Treat");
+		Host.Run(ManagerValues.sceneChangeDelay + 0.5f);
+		Assert.Equal("GameLevel14", Application.loadedLevelName);
+		Assert.Empty(treat.audio.oneShots);
+		Tap("Treat");
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "GameLevel15", 2f));
+	}
+
+	[Fact]
 	public void LevelsUnlockedPanelFadesInOnlyTheFirstTimeLevel3IsCompleted()
 	{
 		foreach (bool first in new[] { true, false })

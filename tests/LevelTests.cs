@@ -120,6 +120,23 @@ public class LevelTests : Game
 		Assert.Equal(attached, Drop(Offer(second, false), side));
 	}
 
+	[Fact]
+	public void ASecondStickAtATipInTheSameDirectionIsSentHome()
+	{
+		LoadWithoutQueue("GameLevel12");
+		BranchAttach limb = Offer("Limb01", false);
+		Assert.True(Drop(limb, Spot(Find("TrunkTop"))));
+		Vector2 tip = Spot(limb.connectColliders[1]);
+		Assert.True(Drop(Offer("Stick01", false), tip));
+		BranchAttach second = Offer("Stick01", false);
+		Player.Pick(second);
+		Player.MoveConnector(second, tip);
+		Host.Run(0.3f);	// past the grace of a fitting spot passed on the way
+		Player.Release();
+		Assert.Equal(2, ManagerValues.connectionsX.Length);
+		Assert.True(AudioController.IsPlaying("Slidewhistle"));
+	}
+
 	[Theory]
 	[InlineData(0.1f, true)]
 	[InlineData(0.4f, false)]

@@ -102,14 +102,12 @@ public static class EasyTouch
 		}
 	}
 
-	/// <summary>The nearest collider under the ray on layer 0 or the "EasyTouch" layer.</summary>
+	/// <summary>The nearest collider under the ray on the "EasyTouch" layer.</summary>
 	static GameObject Pick(Ray ray)
 	{
-		int mask = 1;
 		int layer = LayerMask.NameToLayer("EasyTouch");
-		if (layer >= 0) mask |= 1 << layer;
 		RaycastHit hit;
-		return Physics.Raycast(ray, out hit, Mathf.Infinity, mask) ? hit.collider.gameObject : null;
+		return layer >= 0 && Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << layer) ? hit.collider.gameObject : null;
 	}
 
 	static Gesture Make(Touch t, Finger f)
