@@ -213,5 +213,6 @@ public static class Program
 		GameObject target = GameObject.Find(objectName);
 		Console.WriteLine("Touch " + objectName);
 		Host.Tap(Scenes.ScreenPoint(target));
+		if (target.audio != null && target.audio.oneShots.Count > 0) Console.WriteLine("  Played " + target.audio.oneShots.Last().name);
 	}
 }

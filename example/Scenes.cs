@@ -138,6 +138,7 @@ public static class Scenes
 		quit.fadePlane = fadePlane;
 		quit.upTexture = Art("QuitUp");
 		quit.hoverTexture = Art("QuitHover");
+		play.beep = quit.beep = AudioClip.Create("Beep", 0.2f);
 		SoundAndMusic("MenuMusic");
 	}
 
@@ -1196,11 +1197,12 @@ public static class Scenes
 
 	#region Debug aids
 	/// <summary>A scene of its own for the debug aids no game scene holds: balls with random
-	/// velocities, a click that fires one along the mouse ray at the wall, the physics counter, and
-	/// EasyButtons whose releases are logged.</summary>
+	/// velocities, a click that fires one along the perspective camera's mouse ray at the wall, the
+	/// physics counter, and EasyButtons whose releases are logged.</summary>
 	static void PhysicsDebug()
 	{
 		MainCamera();
+		Camera.main.orthographic = false;
 		Quad("Wall", new Vector3(0f, 0f, 200f), new Vector2(600f, 400f), 0.5f, true);
 		GameObject counter = Make("PhysicsCounter", new Vector3(-400f, 260f, 0f));
 		counter.AddComponent<GUIText>();

@@ -301,6 +301,12 @@ public class AmbienceTests : Game
 		Assert.Equal("4 physics objects in the scene", counter.text);
 		Rigidbody ball = Find("Ball(Clone)").rigidbody;
 		Assert.Equal(new Vector3(0f, 0f, 275f), ball.velocity);
+		ball.name = "FirstBall";
+		Click(new Vector3(600f, 380f, 0f));
+		Host.Step(5);
+		Vector3 seen = Camera.main.WorldToScreenPoint(Find("Ball(Clone)").transform.position);
+		Assert.Equal(600f, seen.x, 2);
+		Assert.Equal(380f, seen.y, 2);
 
 		Tap("ButtonB");
 		Load("PhysicsDebug");

@@ -34,13 +34,21 @@ public class MenuTests : Game
 		GameObject fade = Find("FadePlane");
 		Tap("PlayButton");
 		Assert.InRange(Alpha(fade), 0.01f, 0.49f);
+		Assert.Equal("Beep", Find("PlayButton").audio.oneShots.Single().name);
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Levels", 2f));
 
 		Load("MainMenu");
 		Tap("QuitButton");
+		Assert.Equal("Beep", Find("QuitButton").audio.oneShots.Single().name);
 		Assert.False(Host.quitRequested);
 		Assert.True(Host.RunUntil(() => Host.quitRequested, 2f));
 		Assert.Equal(0.5f, Alpha(Find("FadePlane")), 3);
+
+		Load("MainMenu");
+		ManagerValues.soundsMuted = true;
+		Tap("PlayButton");
+		Tap("QuitButton");
+		Assert.Empty(Find("PlayButton").audio.oneShots.Concat(Find("QuitButton").audio.oneShots));
 	}
 
 	[Fact]

@@ -1,14 +1,16 @@
 // Stand-in for Unity 4's Camera (UnityEngine): written for this project so the game's scripts
 // build and run without Unity. Nothing is drawn; the camera keeps its settings and converts
-// between screen and world for an orthographic view along +z.
+// between screen and world for an orthographic view along +z (rays and screen points also for a
+// perspective one).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// A camera looking along +z with the screen centre at its x,y. Every conversion uses the
-	/// orthographic model, whatever <c>orthographic</c> says, and the camera's rotation is ignored.
-	/// With the default <c>orthographicSize</c> (half the screen height) 1 world unit = 1 pixel.
+	/// A camera looking along +z with the screen centre at its x,y; the camera's rotation is ignored.
+	/// ScreenToWorldPoint uses the orthographic model whatever <c>orthographic</c> says; a
+	/// perspective camera casts its rays and finds screen points through Unity's default field of
+	/// view. With the default <c>orthographicSize</c> (half the screen height) 1 world unit = 1 pixel.
 	/// </summary>
 	public class Camera : Behaviour
 	{
@@ -51,6 +53,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Tangent of half Unity's default vertical field of view (60 degrees), for a perspective camera.</summary>
+		static readonly float halfView = (float)System.Math.Tan(System.Math.PI / 6);
+
 		/// <summary>World units per screen pixel.</summary>
 		float unitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 
@@ -66,13 +71,16 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 cam = transform.position;
-			float u = unitsPerPixel;
+			float u = orthographic ? unitsPerPixel : (position.z - cam.z) * halfView * 2f / Screen.height;
 			return new Vector3((position.x - cam.x) / u + Screen.width / 2f, (position.y - cam.y) / u + Screen.height / 2f, position.z - cam.z);
 		}
 
-		/// <summary>A ray from the camera's plane at the screen point, along +z.</summary>
+		/// <summary>A ray from the camera's plane at the screen point, along +z; for a perspective
+		/// camera, from the camera through the screen point.</summary>
 		public Ray ScreenPointToRay(Vector3 position)
 		{
+			if (!orthographic)
+				return new Ray(transform.position, new Vector3(position.x - Screen.width / 2f, position.y - Screen.height / 2f, Screen.height / 2f / halfView));
 			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), Vector3.forward);
 		}
 	}
