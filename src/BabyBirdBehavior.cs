@@ -68,6 +68,8 @@ public class BabyBirdBehavior : MonoBehaviour
 		
 		isChirping = false;
 		changeNow = false;
+		// A toggle still waiting would otherwise set changeNow again after a later StartChirping.
+		StopCoroutine("SwitchMouth");
 	}
 	
 	public void Bobbing()
@@ -95,7 +97,7 @@ public class BabyBirdBehavior : MonoBehaviour
 		if (isBobbing)
 			Bobbing();
 		else
-			transform.localPosition = new Vector3(0, 0, startZ);
+			transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, startZ);
 	}
 	
 	public void StartBobbing()

@@ -754,10 +754,10 @@ public class BranchAttach : GamePieceAttach
 				currentlyTouched = false;
 
 				// return home
-				if (!currentlyDragged && useMobile)
+				if (!currentlyDragged)
 				{
-					// A mobile tap that never became a drag still has the touch offset, so the
-					// piece is sent home.
+					// A tap that never became a drag leaves the piece enlarged with its collider off
+					// (and, on mobile, at the touch offset), so the piece is sent home.
 					ReturnHome(false);
 				}
 

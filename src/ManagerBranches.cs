@@ -98,6 +98,11 @@ public class ManagerBranches : MonoBehaviour {
 		ManagerEvents.onSwitchHandedness += SwitchHandedness;
 	}
 	
+	void OnDisable(){
+		ManagerEvents.onSlideDown -= OnSlideDown;
+		ManagerEvents.onSwitchHandedness -= SwitchHandedness;
+	}
+	
 	void OnDestroy(){
 		ManagerEvents.onSlideDown -= OnSlideDown;
 		ManagerEvents.onSwitchHandedness -= SwitchHandedness;
@@ -286,8 +291,8 @@ public class ManagerBranches : MonoBehaviour {
 				random = Random.value;
 				flip = random < 0.5f ? true : false;
 				random = Random.value;
-				// random is below 1, so choice stays within 0..lLength-1.
-				choice = ( int ) ( random * lLength );
+				// random can be exactly 1, so choice is held within 0..lLength-1.
+				choice = Mathf.Min( ( int ) ( random * lLength ), lLength - 1 );
 				
 				GameObject newLimb;
 				newLimb = Instantiate(limbs[choice], currentPosition, transform.rotation) as GameObject;
@@ -737,7 +742,7 @@ public class ManagerBranches : MonoBehaviour {
 	void createLimb(int PositionNumber){
 
 		random = Random.value;
-		choice = (int)(random*lLength);
+		choice = Mathf.Min((int)(random*lLength), lLength - 1);
 		
 		GameObject newBranch;
 		
@@ -792,7 +797,7 @@ public class ManagerBranches : MonoBehaviour {
 			deltaCounter++;
 			
 			random = Random.value;
-			choice = ( int ) ( random * bLength );
+			choice = Mathf.Min( ( int ) ( random * bLength ), bLength - 1 );
 			
 			bool deltaOver = false;
 			
@@ -868,7 +873,7 @@ public class ManagerBranches : MonoBehaviour {
 			deltaCounter++;
 			
 			random = Random.value;
-			choice = ( int ) ( random * sLength );
+			choice = Mathf.Min( ( int ) ( random * sLength ), sLength - 1 );
 			
 			bool deltaOver = false;
 			

@@ -135,6 +135,7 @@ public class MushroomControl : MonoBehaviour
 		attachX = AttachX;
 
 		float attachDistance = Mathf.Abs(transform.position.x - attachX);
+		bool isReRun = runRaycastAgain;
 		runRaycastAgain = false;
 		if (!finishedGrowing && (attachDistance < attachRange))
 		{
@@ -221,7 +222,7 @@ public class MushroomControl : MonoBehaviour
 						ManagerEvents.onCheckShadows -= Raycasting;
 					}
 				}
-				else if (runRaycastAgain == true)
+				else if (isReRun)
 				{
 					// The re-run found no further threshold, so it only ends the loop without a
 					// chime.

@@ -483,9 +483,9 @@ public class TreatAttach : GamePieceAttach {
 					currentlyTouched = false;
 					
 					if(!currentlyDragged) {
-						/* if mobile, the item must stay where the player first moved the bird. 
-						 * if not mobile, mobile offset is 0, and item MUST stay where finger was moved on touch up (just once) */
-						if(useMobile) ReturnHome(false);
+						/* a tap that never became a drag leaves the piece enlarged with its collider off 
+						 * (and, on mobile, at the touch offset), so it is sent home */
+						ReturnHome(false);
 					}
 
 					// A tap without a drag still ends this piece's turn until ReturnHome's
@@ -955,7 +955,8 @@ public class TreatAttach : GamePieceAttach {
 		StartCoroutine("TurnOffLightColliders");
 
 		if(sphereCol != null && useMobile) {
-			// This undoes the 1.25 touch enlargement from Start, since 1.25 * 0.75 is about 0.94.
+			// A placed treat keeps three quarters of its touch radius, about 0.94 of the base after
+			// the 1.25 touch enlargement from Start, as in the butterfly's Attach.
 			sphereCol.radius *= 0.75f;
 		}
 

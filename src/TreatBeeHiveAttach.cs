@@ -303,12 +303,14 @@ public class TreatBeeHiveAttach : TreatAttach
         //The bees should not move independently on their X and Y.
         for(int i = 0; i < beeArrayLength; i++)
         {
+            // The values all bees share (range, start percentage, alpha, excitement, speed and
+            // volume) advance once a frame, with the first bee.
+            float frameStep = i == 0 ? Time.deltaTime : 0f;
             //Move out.
             if(moveOut)
             {
-                // At 0.2 per second per bee, the range reaches full size in 5 s divided by the
-                // number of bees.
-                flightRangeMultiplier += flightRangeChangeRate * Time.deltaTime;
+                // At 0.2 per second, the range reaches full size in 5 s.
+                flightRangeMultiplier += flightRangeChangeRate * frameStep;
 
                 //Set the flight range and stop the movement out.
                 if(flightRangeMultiplier >= 1)
@@ -317,7 +319,7 @@ public class TreatBeeHiveAttach : TreatAttach
                     moveOut = false;
                 }
                 //Change the percentage of the range.
-                percentageToStart += .02f * Time.deltaTime;
+                percentageToStart += .02f * frameStep;
                 if(percentageToStart > 1)
                 {
                     percentageToStart = 1;
@@ -326,7 +328,7 @@ public class TreatBeeHiveAttach : TreatAttach
             //Move in and decrease the alpha.
             else if (moveIn)
             {
-                flightRangeMultiplier -= flightRangeChangeRate * Time.deltaTime;
+                flightRangeMultiplier -= flightRangeChangeRate * frameStep;
 
                 //Stop moving In and show inactive.
                 if(flightRangeMultiplier <= 0)
@@ -343,7 +345,7 @@ public class TreatBeeHiveAttach : TreatAttach
                     }
                 }
                 //Change the percentage of the range.
-                percentageToStart -= .02f * Time.deltaTime;
+                percentageToStart -= .02f * frameStep;
                 if(percentageToStart < 0)
                 {
                     percentageToStart = 0;
@@ -353,9 +355,8 @@ public class TreatBeeHiveAttach : TreatAttach
                 if(visualBees[i].renderer.enabled)
                 {
                     Color tempColor = visualBees[i].renderer.material.GetColor("_TintColor");
-                    // beeAlpha is a single shared value, so each visible bee lowers it again and
-                    // later bees in the loop fade faster.
-                    beeAlpha -= .1f * Time.deltaTime;
+                    // beeAlpha is a single shared value, lowered once a frame for all bees.
+                    beeAlpha -= .1f * frameStep;
                     if(beeAlpha <= 0)
                     {
                         visualBees[i].renderer.enabled = false;
@@ -371,7 +372,7 @@ public class TreatBeeHiveAttach : TreatAttach
             //Control the speedMultiplier and the sound.
             if(beesExcited)
             {
-                excitedTimer += Time.deltaTime;
+                excitedTimer += frameStep;
                 //Speed increase while in excited mode.
                 if(excitedTimer < excitedWait)
                 {
@@ -380,12 +381,12 @@ public class TreatBeeHiveAttach : TreatAttach
                     {
                         // The buzz fades in at twice the fade-out rate, capped by the clip's
                         // volume at start.
-                        beesBuzzing.volume += buzzFadeRate * 2 * Time.deltaTime;
+                        beesBuzzing.volume += buzzFadeRate * 2 * frameStep;
                     }
                     //Speed increase
                     if(speedMultiplier < speedMultiplierMax)
                     {
-                        speedMultiplier += 2 * Time.deltaTime;
+                        speedMultiplier += 2 * frameStep;
                     }
                 }
                 //Out of excited mode and the mouse is no longer over the hive.
@@ -394,7 +395,7 @@ public class TreatBeeHiveAttach : TreatAttach
                     //Volume fade out
                     if(beesBuzzing)
                     {
-                        beesBuzzing.volume -= buzzFadeRate * Time.deltaTime;
+                        beesBuzzing.volume -= buzzFadeRate * frameStep;
                         if(beesBuzzing.volume < 0)
                         {
                             beesBuzzing.volume = 0;
@@ -403,7 +404,7 @@ public class TreatBeeHiveAttach : TreatAttach
 
                     // Speed eases back toward 1, and reaching it ends excitement and stops the
                     // buzz.
-                    speedMultiplier -= .2f * Time.deltaTime;
+                    speedMultiplier -= .2f * frameStep;
 
                     //Stop the bees.
                     if(speedMultiplier <= 1)

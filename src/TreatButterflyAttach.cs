@@ -613,9 +613,18 @@ public class TreatButterflyAttach : TreatAttach
         Vector2 flowerPosition;
         int flowerCount = ManagerValues.butterflyPerchesArrayLength;
 
-        bool flag = true;            // using a bool inside the loop instead of using break just adds more processing
+        bool flag = false;           // using a bool inside the loop instead of using break just adds more processing
         // Random picks repeat until a free perch farther than minFlightDistance is found. If no
-        // such perch exists, this loop never ends.
+        // such perch exists, the butterfly flutters where it is instead.
+        for (int j = 0; j < flowerCount; j++)
+        {
+            flowerPosition = new Vector2(ManagerValues.butterflyPerchesX[j], ManagerValues.butterflyPerchesY[j]);
+            flag |= ManagerValues.perchAvailable[j] && Vector2.Distance(connectorPosition, flowerPosition) > minFlightDistance;
+        }
+        if (!flag)
+        {
+            GenerateFlowerPath(0f, 0f);
+        }
         while (flag)
         {
             int targetMember = Random.Range(0, flowerCount);

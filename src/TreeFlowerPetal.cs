@@ -71,6 +71,21 @@ public class TreeFlowerPetal : MonoBehaviour {
         visual.renderer.enabled = false;
     }
     
+    /// <summary>
+    /// A petal spawned again from the pool, by this flower or another one sharing the prefab,
+    /// falls from where it was spawned, scaled as in Awake; the first spawn is set up in Start.
+    /// </summary>
+    void OnEnable()
+    {
+        if (this.path != null)
+        {
+            float screenRatio = Screen.height / this.originalScreenHeight;
+            transform.localPosition = new Vector3(screenRatio * transform.localPosition.x, screenRatio * transform.localPosition.y, transform.localPosition.z);
+            this.rootPosition = transform.position;
+            GenerateRandomPath();
+        }
+    }
+
 	/// <summary>
 	/// Order matters: the path must exist before Update calls FloatPetal, and the material must be
 	/// set before Fading reads its tint colour.
@@ -281,8 +296,8 @@ public class TreeFlowerPetal : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Resets state to the start of a fall; rootPosition and the scaled ground height are kept, so
-	/// the petal refalls from the same root.
+	/// Resets state to the start of a fall and waits in the pool; OnEnable takes the new root when
+	/// the petal is spawned again. The scaled ground height is kept.
 	/// </summary>
 	void BackToPool()
     {

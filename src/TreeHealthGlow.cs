@@ -38,8 +38,8 @@ public class TreeHealthGlow : MonoBehaviour
 	/// </summary>
 	private void Update ()
 	{
-		// Only a change that arrives when no glow is fading starts a new glow; changes during a
-		// fade are still recorded below.
+		// Only a change that arrives when no glow is fading starts a new glow; a change during a
+		// fade is not recorded, so it shows with the next one.
 		if (ManagerValues.checkShadows && !fadingOut)
 		{
 			// An update in leaf value triggers a glow

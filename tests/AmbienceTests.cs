@@ -89,6 +89,7 @@ public class AmbienceTests : Game
 		TreeFlowerPetal prefab = flower.transform.parent.GetComponent<TreeFlowerAndPetals>().petalPrefab;
 		Assert.True(RunLongUntil(() => ObjectPoolExtensions.Count(prefab) > 0, 20.5f));
 		TreeFlowerPetal petal = (TreeFlowerPetal)Object.FindObjectOfType(typeof(TreeFlowerPetal));
+		Vector3 firstSpawn = petal.transform.position;
 		RunLong(1f);
 		Assert.StartsWith("Petals02blueAtlasLowRes", petal.visual.renderer.material.name);
 		Assert.Equal(0.5f, Alpha(petal.visual), 3);
@@ -98,6 +99,18 @@ public class AmbienceTests : Game
 		Assert.True(RunLongUntil(() => !petal.gameObject.activeSelf, 60f));
 		Assert.Equal(0f, Alpha(petal.visual), 3);
 		Assert.True(RunLongUntil(() => petal.gameObject.activeSelf, 90f));
+		// Spawned again by either of the piece's flowers, it falls from where that one let it go;
+		// followed until the other flower has spawned it.
+		for (int fall = 2; ; fall++)
+		{
+			Vector3 spawned = petal.transform.position;
+			Host.Step();
+			Assert.True((spawned - petal.transform.position).magnitude < 2f);
+			if ((spawned - firstSpawn).magnitude > 1f) break;
+			Assert.True(fall < 8, "the other flower never spawned the petal");
+			Assert.True(RunLongUntil(() => !petal.gameObject.activeSelf, 100f));
+			Assert.True(RunLongUntil(() => petal.gameObject.activeSelf, 150f));
+		}
 		Assert.Empty(Host.Errors());
 	}
 

@@ -156,6 +156,22 @@ public class LevelTests : Game
 		if (attached) Near(side, Player.Connector(limb));
 	}
 
+	[Theory]
+	[InlineData("Limb01")]
+	[InlineData("TreatBird")]
+	public void OnADesktopBuildAPieceTappedWithoutADragGoesHomeAndCanBePickedAgain(string prefab)
+	{
+		LoadWithoutQueue("GameLevel10");
+		ManagerValues.build = ManagerValues.BuildType.Standalone;
+		var piece = OfferPrefab(prefab, false).GetComponent<GamePieceAttach>();
+		Vector3 home = piece.transform.position, scale = piece.transform.localScale;
+		Host.Tap(Scenes.ScreenPoint(piece.gameObject));
+		Assert.True(Host.RunUntil(() => Player.CurrentPieceOrTreat() == piece, 1f));
+		Assert.Equal(scale, piece.transform.localScale);
+		Assert.Equal(home, piece.transform.position);
+		Assert.False(AudioController.IsPlaying("Slidewhistle"));
+	}
+
 	[Fact]
 	public void AMirroredPieceMirrorsItsCollidersAndItsTip()
 	{

@@ -167,9 +167,61 @@ public class TreatTests : Game
 		Assert.True(Host.RunUntil(() => !bird.gameObject.activeSelf && !butterfly.visual.activeSelf && hive.visualBees.All(b => !b.renderer.enabled), 8f));
 		Assert.Empty(Host.Errors());
 	}
+
+	[Fact]
+	public void TheHivesBeesKeepTheirPaceWhateverTheirNumber()
+	{
+		LoadWithoutQueue("GameLevel10");
+		var hive = (TreatBeeHiveAttach)Offer("TreatBeeHive");
+		Assert.True(DropAt(hive, Player.DropPoint(hive).Value));
+		Host.Run(1f);
+		Host.Tap(Scenes.ScreenPoint(hive.gameObject));
+		AudioObject buzz = Assert.Single(AudioController.GetPlayingAudioObjects("BeesBuzzing"));
+		float full = buzz.volume;
+		Host.Run(4f);
+		Assert.Equal(full, buzz.volume);	// still excited: for 5 s after the touch
+
+		ManagerValues.DeadPlant(0f, 0f);	// 5 s after the hive was placed: the bees have just moved out
+		Host.Run(3f);
+		Assert.All(hive.visualBees, b => Assert.True(b.renderer.enabled));	// withdrawing takes 5 s
+		Assert.True(Host.RunUntil(() => hive.visualBees.All(b => !b.renderer.enabled), 3f));
+		Assert.Empty(Host.Errors());
+	}
+
+	[Fact]
+	public void AButterflyWithNoFreeFlowerFarEnoughFluttersWhereItIs()
+	{
+		LoadWithoutQueue("GameLevel10");
+		var butterflies = new System.Collections.Generic.List<TreatAttach>();
+		Within(20f, () =>
+		{
+			for (int i = 0; i < ManagerValues.butterflyPerchesArrayLength; i++)	// one dropped on each free flower in turn
+			{
+				int free = System.Array.IndexOf(ManagerValues.perchAvailable, true);
+				TreatAttach butterfly = Offer("TreatButterfly");
+				Assert.True(DropAt(butterfly, new Vector2(ManagerValues.butterflyPerchesX[free], ManagerValues.butterflyPerchesY[free])));
+				butterflies.Add(butterfly);
+			}
+			Host.Run(1f);
+		});
+		Assert.All(ManagerValues.perchAvailable, free => Assert.False(free));
+		TreatAttach touched = butterflies[2];
+		Vector3 at = touched.transform.position;
+		Within(10f, () => Host.Tap(Scenes.ScreenPoint(touched.gameObject)));
+		Assert.StartsWith("TreatButterflyFlight", Texture(touched.visual));
+		Assert.True(Host.RunUntil(() => Texture(touched.visual) == "TreatButterfly", 1f));
+		Near(at, touched.transform.position);
+		Assert.Empty(Host.Errors());
+	}
 	#endregion
 
 	#region Helpers
+	/// <summary>Runs the steps; fails if they have not returned within so many seconds.</summary>
+	static void Within(float seconds, System.Action steps)
+	{
+		Assert.True(System.Threading.Tasks.Task.Run(steps).Wait(System.TimeSpan.FromSeconds(seconds)), "the game hung");
+	}
+
 	/// <summary>Builds the tree from the queue until a treat is the current piece.</summary>
 	static TreatAttach UntilTreat()
 	{

@@ -266,6 +266,11 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines.ToList()) c.Stop();
 		}
+		/// <summary>Stops the coroutines started by this method name.</summary>
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop();
+		}
 
 		public void Invoke(string methodName, float time) { invocations.Add(new Engine.Invocation(methodName, Time.time + time, -1)); }
 
