@@ -290,9 +290,8 @@ public class GroundScroll : MonoBehaviour
 		// is not being changed, return the camera back to home
 		if ((!beingDragged) && ManagerValues.treeFinished && !ManagerValues.aPlantDied)
 		{
-			// Runs every frame while the camera is away from home, so Return restarts its tween
-			// each frame until x reaches 0.
-			if ((Camera.main.transform.position.x != 0f) && !ManagerValues.zoomInDoor)
+			// Starts one return while the camera is away from home and no return is running.
+			if ((Camera.main.transform.position.x != 0f) && !ManagerValues.zoomInDoor && !returnCheck)
 			{
 				Return();
 			}

@@ -150,7 +150,7 @@ public class IconReappear : MonoBehaviour
 		// Jumps to 115% and springs back elastically; z is left unchanged.
 		plantVisual.transform.localScale = new Vector3(startScalePlant.x * 1.15f, startScalePlant.y * 1.15f, startScalePlant.z);
 		// iTween calls NotCurrentlyPunching on this object when the tween ends.
-		iTween.ScaleTo(plantVisual, iTween.Hash("name", boingName, "x", startScalePlant.x, "y", startScalePlant.y, "easetype", "easeOutElastic", "time", 0.95f, "oncomplete", "NotCurrentlyPunching"));
+		iTween.ScaleTo(plantVisual, iTween.Hash("name", boingName, "x", startScalePlant.x, "y", startScalePlant.y, "easetype", "easeOutElastic", "time", 0.95f, "oncomplete", "NotCurrentlyPunching", "oncompletetarget", gameObject));
 		
 	}
 	void NotCurrentlyPunching()

@@ -576,7 +576,8 @@ public class LastLevelKey : MonoBehaviour
 			float durationFactor;
 			if(hasBeenDragged)
 			{
-				duration = Vector2.Distance(iconPosition, releasePosition);
+				// releasePosition is local to the slot, so its length is the distance from home.
+				duration = releasePosition.magnitude;
 				// Longer drags return more slowly: a release half a screen width away gives 1 +
 				// 0.5 * 0.75 = 1.375, so 0.5 * 1.375 = 0.6875 seconds.
 				durationFactor = 1f + duration / (float) Screen.width * 0.75f;

@@ -91,7 +91,7 @@ public class LevelButton : MonoBehaviour {
 			if (currentlySelected) {
 				renderer.material.mainTexture = downTexture;
 			} else {
-				renderer.material.mainTexture = upTexture;
+				renderer.material.mainTexture = previouslyCompleted ? completedTexture : upTexture;
 			}
 		}
 	}

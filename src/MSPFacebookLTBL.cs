@@ -24,6 +24,16 @@ public class MSPFacebookLTBL : MonoBehaviour
 
 		this.statusMessage = "initializing Facebook";
 	}
+	
+	/// <summary>
+	/// The singleton outlives the scene, so a reloaded scene's copy does not leave these listeners behind.
+	/// </summary>
+	void OnDestroy ()
+	{
+		Singleton<SPFacebook>.instance.removeEventListener("post_failed", OnPostFailed);
+		Singleton<SPFacebook>.instance.removeEventListener("post_succeeded", OnPost);
+		Singleton<SPFacebook>.instance.removeEventListener("game_focus_changed", OnFocusChanged);
+	}
 		
 	private void PostNativeScreenshot()
 	{

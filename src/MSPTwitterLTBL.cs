@@ -21,6 +21,15 @@ public class MSPTwitterLTBL : MonoBehaviour
 		SPTwitter.instance.Init();
 	}
 	
+	/// <summary>
+	/// The singleton outlives the scene, so a reloaded scene's copy does not leave these listeners behind.
+	/// </summary>
+	void OnDestroy ()
+	{
+		SPTwitter.instance.removeEventListener("post_succeeded", OnPost);
+		SPTwitter.instance.removeEventListener("post_failed", OnPostFailed);
+	}
+	
 	private void PostNativeScreenshot()
 	{
 		StartCoroutine(PostTWScreenshot());	

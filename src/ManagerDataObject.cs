@@ -91,11 +91,16 @@ public class ManagerLevels : MonoBehaviour {
 			// foreign file throws instead of building other objects.
 			bf.Binder = new LevelDataBinder ();
             FileStream file = File.Open(Application.persistentDataPath + "/levelInfo.dat", FileMode.Open);
-			// A corrupt or unexpected file throws here and the array keeps its previous contents.
-			LevelData data  = (LevelData) bf.Deserialize(file); // at this point bf reads the file and deserializes it back into its original data representation
+			// A corrupt or unexpected file throws here and the array keeps its previous contents;
+			// the file is closed either way.
+			LevelData data;
+			try {
+				data  = (LevelData) bf.Deserialize(file); // at this point bf reads the file and deserializes it back into its original data representation
 			
 										// which in out case is a class of type LevelData
-			file.Close();
+			} finally {
+				file.Close();
+			}
             // The loaded array replaces the static one outright, so its length is whatever was
             // saved rather than always 35.
             completedLevels = data.completedLevels;

@@ -168,8 +168,7 @@ public class MouseWand : MonoBehaviour
 				StartCoroutine("SwitchGraphic");
 			}
 		
-			// zoomInDoor skips the fading check, so a fade-out tween starts on every frame while
-			// it is set.
+			// zoomInDoor keeps the wand from fading in and fades it out once, as hideWand does.
 			if((!fading && visible && ManagerValues.hideWand) || ManagerValues.zoomInDoor)
 			{
 				if(ManagerValues.zoomInDoor)
@@ -177,8 +176,11 @@ public class MouseWand : MonoBehaviour
 					particles.Stop();
 				}
 
-				fading = true;
-				iTween.ValueTo(gameObject, iTween.Hash("from", 0.5f, "to", 0, "easeType", "easeInOutCubic", "time", 0.4f, "onupdate", "SetAlpha", "oncomplete", "TurnedOff"));
+				if(!fading && visible)
+				{
+					fading = true;
+					iTween.ValueTo(gameObject, iTween.Hash("from", 0.5f, "to", 0, "easeType", "easeInOutCubic", "time", 0.4f, "onupdate", "SetAlpha", "oncomplete", "TurnedOff"));
+				}
 			}
 			else if(!fading && !visible && !ManagerValues.hideWand)
 			{

@@ -209,10 +209,12 @@ public class NextTreeButton : GenericIcon
 	/// </summary>
 	void ScreenshotPosted(bool isVisible)
 	{
+		// Before the fade-in the button is still hidden, and Update shows it when its time comes.
+		if(!fadedIn)
+			return;
 		StopAllRamping();
 		SetAlpha(0);
 		SetAlphaHover(0);
-		// Marks the button as faded in so Update never runs its delayed fade again after this.
 		fadedIn = true;
 		if(isVisible)
 			InitialRampUp();

@@ -82,8 +82,8 @@ public class Tut01Extending : MonoBehaviour {
 
     void CheckVisual01()
     {
-        // Exact equality: if the count jumps past 4 within the time, the hint waits at that step
-        // indefinitely.
+        // The count grows by one a placement, so it cannot pass 4 unseen here; the later hints
+        // show from their count on, so a branch added during a fade-out does not leave them waiting.
         if (ManagerValues.numBranchesAdded == 4)
         {
             iTween.ValueTo(gameObject, iTween.Hash("from", 0.5f, "to", 0, "easeType", "linear", "time", this.fadeTime, "onupdate", "SetAlphaVisual01", "oncomplete", "DeactivateVisual01"));
@@ -95,7 +95,7 @@ public class Tut01Extending : MonoBehaviour {
     {
         if (!this.displayedVisual02)
         {
-            if (ManagerValues.numBranchesAdded == 4)
+            if (ManagerValues.numBranchesAdded >= 4)
             {
                 visual02.SetActive(true);
                 iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.5f, "easeType", "linear", "time", this.fadeTime, "onupdate", "SetAlphaVisual02"));
@@ -116,7 +116,7 @@ public class Tut01Extending : MonoBehaviour {
     {
         if (!this.displayedVisual03)
         {
-            if (ManagerValues.numBranchesAdded == 5)
+            if (ManagerValues.numBranchesAdded >= 5)
             {
                 visual03.SetActive(true);
                 iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.5f, "easeType", "linear", "time", this.fadeTime, "onupdate", "SetAlphaVisual03"));
@@ -137,7 +137,7 @@ public class Tut01Extending : MonoBehaviour {
     {
         if (!this.displayedVisual04)
         {
-            if (ManagerValues.numBranchesAdded == 6)
+            if (ManagerValues.numBranchesAdded >= 6)
             {
                 visual04.SetActive(true);
                 iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 0.5f, "easeType", "linear", "time", this.fadeTime, "onupdate", "SetAlphaVisual04"));

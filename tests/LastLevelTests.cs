@@ -58,6 +58,7 @@ public class LastLevelTests : Game
 		Assert.Same(door.transform, key.transform.parent);
 		Host.TouchUp();
 		Host.Run(0.6f);
+		Assert.Equal(0f, Alpha(Find("Wand")));	// faded out once for the zoom
 		Assert.False(key.activeSelf);
 		Assert.Null(GameObject.Find("LastLevelKey"));
 		Assert.True(AudioController.IsPlaying("DoorLock"));

@@ -32,9 +32,17 @@ public class EventDispatcher : MonoBehaviour
 	public void addEventListener(string eventName, EventHandlerFunction handler) { Add(eventName, handler); }
 	public void addEventListener(string eventName, DataEventHandlerFunction handler) { Add(eventName, handler); }
 
+	public void removeEventListener(string eventName, EventHandlerFunction handler) { Remove(eventName, handler); }
+	public void removeEventListener(string eventName, DataEventHandlerFunction handler) { Remove(eventName, handler); }
+
 	void Add(string eventName, Delegate handler)
 	{
 		listeners.Add(new KeyValuePair<string, Delegate>(eventName, handler));
+	}
+
+	void Remove(string eventName, Delegate handler)
+	{
+		listeners.Remove(new KeyValuePair<string, Delegate>(eventName, handler));
 	}
 
 	/// <summary>Calls the event's listeners; data-taking ones get a CEvent with the data.</summary>
