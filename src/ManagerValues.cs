@@ -330,8 +330,8 @@ public class ManagerValues : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shadows are checked immediately and again on the next FixedUpdate through the checkShadows
-	/// flag.
+	/// Shadows are checked once, on the next FixedUpdate through the checkShadows flag, as for a
+	/// branch: the plants and the mushroom add up what each check finds.
 	/// </summary>
 	public static void TreatPlaced(float NewX, float NewY, float AttachX, bool CheckShadows = false)
 	{
@@ -341,7 +341,6 @@ public class ManagerValues : MonoBehaviour
 
 		if (CheckShadows)
 		{
-			ManagerEvents.CheckShadows(AttachX);
 			checkShadows = true;
 			mostRecentAttachX = AttachX;
 		}

@@ -121,6 +121,17 @@ public class TreatTests : Game
 		Assert.Empty(Host.Errors());
 	}
 
+	[Fact]
+	public void AHiveOverAPlantShadesItOnce()
+	{
+		LoadWithoutQueue("GameLevel10");
+		Vector2 overPlant = new Vector2(150f, 0f);
+		Spot("Tree", overPlant, 60f, 0);
+		Assert.True(DropAt(Offer("TreatBeeHive"), overPlant));
+		Host.Run(1f);
+		Assert.Equal("SunThirtyPercent", Texture(Find("Plant02SunIcon")));	// its ten columns, each hit once: 1 of the limit 4.8
+	}
+
 	[Theory]
 	[InlineData(15f, false)]
 	[InlineData(35f, true)]
