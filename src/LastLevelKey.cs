@@ -580,7 +580,7 @@ public class LastLevelKey : MonoBehaviour
 				duration = releasePosition.magnitude;
 				// Longer drags return more slowly: a release half a screen width away gives 1 +
 				// 0.5 * 0.75 = 1.375, so 0.5 * 1.375 = 0.6875 seconds.
-				durationFactor = 1f + duration / (float) Screen.width * 0.75f;
+				durationFactor = 1f + duration / Screen.width * 0.75f;
 			}
 			else
 			{

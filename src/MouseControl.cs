@@ -93,7 +93,7 @@ public class MouseControl : MonoBehaviour
 				// The timer advances at 0.6 of real time, so the fade lasts about 1.67 times
 				// sceneChangeDelay.
 				fadeTimer += Time.deltaTime * 0.6f;
-				float percentageFloat = (float)fadeTimer / (float)fadeWait;
+				float percentageFloat = fadeTimer / fadeWait;
 				float newAlpha = 1f - percentageFloat;
 				Color myColor = new Color(1, 1, 1, newAlpha);
 				GUI.color = myColor;

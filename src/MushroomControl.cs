@@ -175,7 +175,7 @@ public class MushroomControl : MonoBehaviour
 			float sampleWidth = (maxX - minX) / rayStep;
 			// Average hits per column, e.g. 60 hits across a 40 unit width sampled every 2 is
 			// 60/20 = 3.
-			shadowAverage = (float)shadowCounter / sampleWidth;
+			shadowAverage = shadowCounter / sampleWidth;
 
 			if (shadowPrev != shadowAverage)
 			{

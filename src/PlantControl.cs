@@ -166,7 +166,7 @@ public class PlantControl : MonoBehaviour
 				// never reset here, so the average builds up over calls and can go above 1 when
 				// blockers are stacked.
 				float totalChecks = (topX - bottomX) / rayStep;
-				shadowAverage = (float)shadowCounter/totalChecks;
+				shadowAverage = shadowCounter/totalChecks;
 
 				// Reaching the limit kills the plant; otherwise the icon and shake update only
 				// when the value has changed.

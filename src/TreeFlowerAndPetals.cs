@@ -136,8 +136,8 @@ public class TreeFlowerAndPetals : MonoBehaviour {
 			displayCellVer += 1;
 		}
 		
-		float aN = cellSizeX * (((float)displayCellHor)-1);
-		float bN = cellSizeY * (((float)displayCellVer)-1);
+		float aN = cellSizeX * (displayCellHor-1);
+		float bN = cellSizeY * (displayCellVer-1);
 		
 		for(int a=0;a<arrayLength;a++) {
 			uvs[a].x += aN;

@@ -152,7 +152,7 @@ public class TutMushroomControl : MonoBehaviour
 			}
 			
 			float sampleWidth = (maxX - minX) / rayStep;
-			shadowAverage = (float)shadowCounter / sampleWidth;
+			shadowAverage = shadowCounter / sampleWidth;
 
 			// Any change in average shadow counts as a stage; shadowCounter is never reset, so
 			// later checks keep adding to it.

@@ -328,7 +328,7 @@ public class iTween
 	/// <summary>ints, doubles and other numbers read as floats.</summary>
 	static object Number(object v)
 	{
-		return v is IConvertible && !(v is string) && !(v is bool) ? (object)Convert.ToSingle(v) : v;
+		return v is IConvertible && !(v is string) && !(v is bool) ? Convert.ToSingle(v) : v;
 	}
 
 	static float Float(object v, float fallback)
