@@ -700,39 +700,38 @@ public class ManagerBranches : MonoBehaviour {
 		// Resets the flip bias each pick; createBranch and createStick shift it by 0.15 per unit
 		// of left/right imbalance.
 		ratio = 0.5f;
-		int thisPosition = PositionNumber;
 
 		if (noBranches){
-			createStick(thisPosition);
+			createStick(PositionNumber);
 			
 		}else if (branchCount == 0 || stickCount == 0){
 			
 			// While one kind is still absent, the other is capped at 2 branches or 3 sticks before
 			// forcing the missing kind.
 			if (branchCount > 2){
-				createStick(thisPosition);
+				createStick(PositionNumber);
 			}else if (stickCount > 3){
-				createBranch(thisPosition);
+				createBranch(PositionNumber);
 			}else if (random < 0.33f * BranchToStickRatioMultiplier) {
-				createBranch(thisPosition);
+				createBranch(PositionNumber);
 			}else {
-				createStick(thisPosition);
+				createStick(PositionNumber);
 			}
 			
 		}else if ((float)stickCount / branchCount > 4f/BranchToStickRatioMultiplier){
-			createBranch(thisPosition);
+			createBranch(PositionNumber);
 			
 		}else if ((float)stickCount / branchCount < 2f/BranchToStickRatioMultiplier) {
-			createStick(thisPosition);
+			createStick(PositionNumber);
 			
 		}else {
 
 			bool useBranch = random < 0.33f * BranchToStickRatioMultiplier ? true : false;
 			
 			if(useBranch){
-				createBranch(thisPosition);
+				createBranch(PositionNumber);
 			}else {
-				createStick(thisPosition);
+				createStick(PositionNumber);
 			}
 			
 		}

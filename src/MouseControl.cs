@@ -95,8 +95,7 @@ public class MouseControl : MonoBehaviour
 				fadeTimer += Time.deltaTime * 0.6f;
 				float percentageFloat = fadeTimer / fadeWait;
 				float newAlpha = 1f - percentageFloat;
-				Color myColor = new Color(1, 1, 1, newAlpha);
-				GUI.color = myColor;
+				GUI.color = new Color(1, 1, 1, newAlpha);
 
 				// Once transparent, the aPlantDied flag is cleared, which stops this cursor
 				// drawing.
@@ -111,8 +110,7 @@ public class MouseControl : MonoBehaviour
 			GUI.DrawTexture(new Rect(Input.mousePosition.x - offsetX, Screen.height - (Input.mousePosition.y) - offsetY, cursorWidth, cursorHeight), cursorImage);
 			
 			// GUI.color stays set for later GUI calls, so it is put back to opaque.
-			Color myColor1 = new Color(1, 1, 1, 1);
-			GUI.color = myColor1;
+			GUI.color = new Color(1, 1, 1, 1);
 		}
 	}
 

@@ -443,10 +443,8 @@ public class TreatBirdAttach : TreatAttach
 
     private void DirectionRandomizer()
     {
-        float temp = Random.Range(0f, 1f);
-
         // This is an even chance of flying right or left.
-        if(temp > .5f)
+        if(Random.Range(0f, 1f) > .5f)
         {
             flyingRightofTree = true;
         }

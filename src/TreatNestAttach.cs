@@ -89,8 +89,7 @@ public class TreatNestAttach : TreatAttach {
 		if (done) {
 			if (!ManagerValues.gamePaused) {
 				if (chirpingSound) {
-					bool check=chirpingSound.IsPlaying();
-					if (!check) {
+					if (!chirpingSound.IsPlaying()) {
 						chirpingSound.Unpause();
 					}
 				}
@@ -104,8 +103,7 @@ public class TreatNestAttach : TreatAttach {
 				if (babiesAnimating) ChirpingAnim();
 			} else {
 				if (chirpingSound) {
-					bool check=chirpingSound.IsPlaying();
-					if (check) {
+					if (chirpingSound.IsPlaying()) {
 						chirpingSound.Pause();
 					}
 				}

@@ -53,8 +53,7 @@ public static class EasyTouch
 	/// <summary>The frame's gesture step: reads Input.touches and raises the events.</summary>
 	static void Step()
 	{
-		Touch[] touches = Input.touches;
-		foreach (Touch t in touches)
+		foreach (Touch t in Input.touches)
 		{
 			Finger f;
 			if (t.phase == TouchPhase.Began)
