@@ -664,16 +664,16 @@ public class BranchAttach : GamePieceAttach
 				iTween.StopByName(this.gameObject, "iTweenSlideDown");
 
 				// get the current touch position in world space
-				Vector3 currentPiecePosition = gesture.GetTouchToWordlPoint(iconPosition.z);
+				Vector3 touchWorldPosition = gesture.GetTouchToWordlPoint(iconPosition.z);
 
 				// get it's position
 				touchTransformPosition = transform.position;
 
 				// setup delta with current position
-				deltaPosition = new Vector2(currentPiecePosition.x - transform.position.x, currentPiecePosition.y - transform.position.y);
+				deltaPosition = new Vector2(touchWorldPosition.x - transform.position.x, touchWorldPosition.y - transform.position.y);
 
 				// iPhone fix: evened pickup gameplay (no jumping when grabbing branches)
-				yNominal = currentPiecePosition.y;
+				yNominal = touchWorldPosition.y;
 
 				// 5/1/23 - iPhone fix: leverage large touch surface for usability
 				if (useMobile)
@@ -1657,8 +1657,8 @@ public class BranchAttach : GamePieceAttach
 		if (quePosition == 2)
 		{
 			iconPosition = new Vector3(iconPosition.x, iconPosition.y, ManagerBranches.createZ);
-			Vector3 tempVector3 = new Vector3(transform.localPosition.x, iconPosition.y, iconPosition.z);
-			iTween.MoveTo(this.gameObject, iTween.Hash("name", "iTweenSlideDown", "position", tempVector3, "islocal", true, "easeType", "easeInOutQuad", "time", slideTime, "loopType", "none"));
+			Vector3 slotPosition = new Vector3(transform.localPosition.x, iconPosition.y, iconPosition.z);
+			iTween.MoveTo(this.gameObject, iTween.Hash("name", "iTweenSlideDown", "position", slotPosition, "islocal", true, "easeType", "easeInOutQuad", "time", slideTime, "loopType", "none"));
 		} else {
 			iTween.MoveBy(this.gameObject, iTween.Hash("y", -ManagerBranches.createGapScaled, "easeType", "easeInOutQuad", "time", slideTime, "loopType", "none"));
 		}
@@ -1768,14 +1768,14 @@ public class BranchAttach : GamePieceAttach
 			if (hiddenTut02 || hiddenTut05 || hiddenTut06)
 			{
 				// issue: if hidden needs to go to opposite x-axis (resetting for tutorial part 02 < - > 05)
-				float xCoord02 = hideOffsetX;
+				float hideOffset = hideOffsetX;
 				if (!ManagerValues.rightHanded)
 				{
-					xCoord02 *= -1f;
+					hideOffset *= -1f;
 				}
 				// Hidden tutorial pieces are placed at once at home plus the hide offset on the
 				// new side instead of being tweened.
-				transform.localPosition = new Vector3(xCoord + xCoord02, transform.localPosition.y, transform.localPosition.z);
+				transform.localPosition = new Vector3(xCoord + hideOffset, transform.localPosition.y, transform.localPosition.z);
 			}
 			else
 			{

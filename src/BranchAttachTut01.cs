@@ -276,11 +276,11 @@ public class BranchAttachTut01 : BranchAttach
 		{
 			for(int i = 0; i < visualsTier1.Length; i++)
 			{
-				float place2 = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
+				float petalZAxis = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
 				
 				visualsTier1[i].transform.position = new Vector3(visualsTier1[i].transform.position.x, 
 																visualsTier1[i].transform.position.y, 
-																 place2);
+																 petalZAxis);
 				
 				visualsTier1[i].SendMessage("StartPetals");
 			}
@@ -289,11 +289,11 @@ public class BranchAttachTut01 : BranchAttach
 		{
 			for(int i = 0; i < visualsTier2.Length; i++)
 			{
-				float place2 = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
+				float petalZAxis = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
 				
 				visualsTier2[i].transform.position = new Vector3(visualsTier2[i].transform.position.x, 
 																 visualsTier2[i].transform.position.y, 
-																 place2);
+																 petalZAxis);
 				
 				visualsTier2[i].SendMessage("StartPetals");
 			}

@@ -302,11 +302,11 @@ public class BranchAttachTut02 : BranchAttach
 		{
 			for(int i = 0; i < visualsTier1.Length; i++)
 			{
-				float place2 = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
+				float petalZAxis = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
 				
 				visualsTier1[i].transform.position = new Vector3(visualsTier1[i].transform.position.x, 
 																visualsTier1[i].transform.position.y, 
-																 place2);
+																 petalZAxis);
 				
 				visualsTier1[i].SendMessage("StartPetals");
 			}
@@ -315,11 +315,11 @@ public class BranchAttachTut02 : BranchAttach
 		{
 			for(int i = 0; i < visualsTier2.Length; i++)
 			{
-				float place2 = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
+				float petalZAxis = ManagerValues.treeFlowersZaxis + ManagerValues.placementOffset;
 				
 				visualsTier2[i].transform.position = new Vector3(visualsTier2[i].transform.position.x, 
 																 visualsTier2[i].transform.position.y, 
-																 place2);
+																 petalZAxis);
 				
 				visualsTier2[i].SendMessage("StartPetals");
 			}
@@ -357,11 +357,11 @@ public class BranchAttachTut02 : BranchAttach
 			float numSteps = ((step + limbLengthAttach) / step);
 			ManagerValues.numStepsJustAdded = numSteps;
 			
-			float speed = 0.8f + (0.3f*numSteps);
+			float duration = 0.8f + (0.3f*numSteps);
 			// Caps the fade time; from about three steps on, the time is always 1.7.
-			if(speed > 1.7f)
+			if(duration > 1.7f)
 			{
-				speed = 1.7f;
+				duration = 1.7f;
 			}
 			
 			float alpha;
@@ -392,7 +392,7 @@ public class BranchAttachTut02 : BranchAttach
 			{
 				glow.SetActive(true);
 				iTween.ValueTo(gameObject, iTween.Hash("from", alpha, "to", 0, "easeType", "easeInCubic",
-																"time", speed, "onupdate", "SetGlowAlpha",
+																"time", duration, "onupdate", "SetGlowAlpha",
 																"oncomplete", "TurnOffGlow"));
 			}
 		}

@@ -76,11 +76,11 @@ public class IconReappear : MonoBehaviour
 			foreach(Touch t in Input.touches)
 			{
 				int fingerID = t.fingerId;
-				bool ignoreThingy = false;
+				bool isGroundScrollFinger = false;
 				if(fingerID == ManagerValues.groundIndex)	// may not need to check for this at all
-					ignoreThingy = true;
+					isGroundScrollFinger = true;
 				
-				if(!ignoreThingy && !ManagerValues.keyTouched)
+				if(!isGroundScrollFinger && !ManagerValues.keyTouched)
 				{
 					// Treats one pixel as one world unit, centred on the camera; only x follows
 					// the camera.

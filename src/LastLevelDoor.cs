@@ -126,8 +126,8 @@ public class LastLevelDoor : MonoBehaviour
 				{
 					// By frame 8, the player cannot clearly see the movement of the portal
 					// relative to the frame of the door, so the portal is moved behind the door
-					Vector3 doorGlowHolderPosNew = doorGlowHolder.transform.position;
-					doorGlowHolder.transform.position = new Vector3(doorGlowHolderPosNew.x,doorGlowHolderPosNew.y,doorGlowHolderPosNew.z+10);
+					Vector3 doorGlowHolderPos = doorGlowHolder.transform.position;
+					doorGlowHolder.transform.position = new Vector3(doorGlowHolderPos.x,doorGlowHolderPos.y,doorGlowHolderPos.z+10);
 				}
 
 				// Hold this frame on screen for 1/30 second before displaying next frame

@@ -572,15 +572,15 @@ public class LastLevelKey : MonoBehaviour
 			key.collider.enabled = false;
 
 			//Adjust time based on distance traveled
-			float duration;
+			float distance;
 			float durationFactor;
 			if(hasBeenDragged)
 			{
 				// releasePosition is local to the slot, so its length is the distance from home.
-				duration = releasePosition.magnitude;
+				distance = releasePosition.magnitude;
 				// Longer drags return more slowly: a release half a screen width away gives 1 +
 				// 0.5 * 0.75 = 1.375, so 0.5 * 1.375 = 0.6875 seconds.
-				durationFactor = 1f + duration / Screen.width * 0.75f;
+				durationFactor = 1f + distance / Screen.width * 0.75f;
 			}
 			else
 			{

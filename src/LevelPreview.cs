@@ -30,7 +30,7 @@ public class LevelPreview : MonoBehaviour {
 	}
 	
 	void CheckCurrentLevelNumber () {
-		string highestCompletedLevel = "GameLevel01";
+		string highestAvailableLevel = "GameLevel01";
 		int highestCompletedLevelInt = 0;
 		
 		// Scans from 34 down, so the first hit is the highest completed level; 0 means none.
@@ -44,30 +44,30 @@ public class LevelPreview : MonoBehaviour {
 		
 		// If all individual levels are completed, then...
 		if (highestCompletedLevelInt >= 3) {	// all levels completed
-			highestCompletedLevel = "GameLevel34";
+			highestAvailableLevel = "GameLevel34";
 			ManagerValues.previewLevel = "none";	// means don't select any button
 		} else {
 			switch (highestCompletedLevelInt) {
 				case 0:
-					highestCompletedLevel = "GameLevel01";
+					highestAvailableLevel = "GameLevel01";
 					break;
 				case 1:
-					highestCompletedLevel = "GameLevel02";
+					highestAvailableLevel = "GameLevel02";
 					break;
 				case 2:
-					highestCompletedLevel = "GameLevel03";
+					highestAvailableLevel = "GameLevel03";
 					break;
 				default:
-					highestCompletedLevel = "GameLevel01";
+					highestAvailableLevel = "GameLevel01";
 					Debug.Log ("Error with highest level available setup!");
 					break;
 			}
-			ManagerValues.previewLevel = highestCompletedLevel;
+			ManagerValues.previewLevel = highestAvailableLevel;
 			}
 		
 		// Both currentLevel and previewLevelPrev are set, so Update does not redraw right after
 		// Start.
-		previewLevelPrev = ManagerValues.currentLevel = highestCompletedLevel;
+		previewLevelPrev = ManagerValues.currentLevel = highestAvailableLevel;
 	}
 	
 	

@@ -166,13 +166,13 @@ public class ManagerMobileParticles : MonoBehaviour {
 			isActive[id] = true;
 			
 			// World position of the touch
-			Vector2 touchPosition3 = gesture.GetTouchToWordlPoint(0f, false);
+			Vector2 touchPosition = gesture.GetTouchToWordlPoint(0f, false);
 			
 			// Set current and previous positions
-			sparkles[id].transform.position = new Vector3(touchPosition3.x, touchPosition3.y, transform.position.z);
+			sparkles[id].transform.position = new Vector3(touchPosition.x, touchPosition.y, transform.position.z);
 			
 			// Update touch position
-			touchPositionPrev[id] = touchPosition3;
+			touchPositionPrev[id] = touchPosition;
 			
 			// All set, so emit sparkles
 			sparkles[id].Play();

@@ -172,10 +172,10 @@ public class MushroomControl : MonoBehaviour
 				}
 			}
 
-			float sampleWidth = (maxX - minX) / rayStep;
+			float sampleCount = (maxX - minX) / rayStep;
 			// Average hits per column, e.g. 60 hits across a 40 unit width sampled every 2 is
 			// 60/20 = 3.
-			shadowAverage = shadowCounter / sampleWidth;
+			shadowAverage = shadowCounter / sampleCount;
 
 			if (shadowPrev != shadowAverage)
 			{

@@ -376,8 +376,8 @@ public class TreatBirdAttach : TreatAttach
         {
             //Circle collider distance check.
             Vector2 a = new Vector2(transform.position.x, transform.position.y);
-            Vector3 temp = gesture.GetTouchToWordlPoint(0,false);
-            Vector2 b = new Vector2 (temp.x, temp.y);
+            Vector3 touchWorldPosition = gesture.GetTouchToWordlPoint(0,false);
+            Vector2 b = new Vector2 (touchWorldPosition.x, touchWorldPosition.y);
             float distance = Mathf.Abs(Vector2.Distance (a, b));
 
             if(distance <= sphereCol.radius)

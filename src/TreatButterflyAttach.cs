@@ -556,8 +556,8 @@ public class TreatButterflyAttach : TreatAttach
         if (useMobile && mouseReady && !flying && !ManagerValues.gamePaused)
         {
             Vector2 butterflyPosition = new Vector2(transform.position.x, transform.position.y);      
-            Vector3 touchPositionPrev = gesture.GetTouchToWordlPoint(0.0f);
-            Vector2 touchPosition = new Vector2(touchPositionPrev.x, touchPositionPrev.y);
+            Vector3 touchWorldPosition = gesture.GetTouchToWordlPoint(0.0f);
+            Vector2 touchPosition = new Vector2(touchWorldPosition.x, touchWorldPosition.y);
 
             // Compared against the collider radius, which Attach reduces by a quarter on mobile,
             // so the touch area shrinks as well.
@@ -613,19 +613,19 @@ public class TreatButterflyAttach : TreatAttach
         Vector2 flowerPosition;
         int flowerCount = ManagerValues.butterflyPerchesArrayLength;
 
-        bool flag = false;           // using a bool inside the loop instead of using break just adds more processing
+        bool searchingForPerch = false;           // using a bool inside the loop instead of using break just adds more processing
         // Random picks repeat until a free perch farther than minFlightDistance is found. If no
         // such perch exists, the butterfly flutters where it is instead.
         for (int j = 0; j < flowerCount; j++)
         {
             flowerPosition = new Vector2(ManagerValues.butterflyPerchesX[j], ManagerValues.butterflyPerchesY[j]);
-            flag |= ManagerValues.perchAvailable[j] && Vector2.Distance(connectorPosition, flowerPosition) > minFlightDistance;
+            searchingForPerch |= ManagerValues.perchAvailable[j] && Vector2.Distance(connectorPosition, flowerPosition) > minFlightDistance;
         }
-        if (!flag)
+        if (!searchingForPerch)
         {
             GenerateFlowerPath(0f, 0f);
         }
-        while (flag)
+        while (searchingForPerch)
         {
             int targetMember = Random.Range(0, flowerCount);
             if (ManagerValues.perchAvailable[targetMember])
@@ -665,7 +665,7 @@ public class TreatButterflyAttach : TreatAttach
                     targetMemberPrev = targetMember;
 
                     // exit the loop
-                    flag = false;
+                    searchingForPerch = false;
                 }
             }
         }

@@ -197,10 +197,10 @@ public class TreatNestAttach : TreatAttach {
 	private void On_TouchDown (Gesture gesture) {
 		if (useMobile && mouseReady && !moving && !ManagerValues.aPlantDied && !ManagerValues.gamePaused) {			
 			// A hit is measured in x/y only against the collider radius, so depth is ignored.
-			Vector2 touchedPos=new Vector2(transform.position.x, transform.position.y);
+			Vector2 nestPosition=new Vector2(transform.position.x, transform.position.y);
 			Vector3 thisTouched=gesture.GetTouchToWordlPoint (0);
 			Vector2 gestPos=new Vector2(thisTouched.x, thisTouched.y);
-			float distance=Mathf.Abs(Vector2.Distance(touchedPos, gestPos));
+			float distance=Mathf.Abs(Vector2.Distance(nestPosition, gestPos));
 			if (distance<=sphereCol.radius) {
 				if (!babiesAnimating && !ManagerValues.aPlantDied) {
 					babiesAnimating=true;		

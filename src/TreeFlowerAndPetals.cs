@@ -136,13 +136,13 @@ public class TreeFlowerAndPetals : MonoBehaviour {
 			displayCellVer += 1;
 		}
 		
-		float aN = cellSizeX * (displayCellHor-1);
-		float bN = cellSizeY * (displayCellVer-1);
+		float deltaDisplayCellHor = cellSizeX * (displayCellHor-1);
+		float deltaDisplayCellVer = cellSizeY * (displayCellVer-1);
 		
 		for(int a=0;a<arrayLength;a++) {
-			uvs[a].x += aN;
+			uvs[a].x += deltaDisplayCellHor;
 			// Rows count from the top of the atlas, so row 1 sits at v 0.75 to 1.
-			uvs[a].y += 1-cellSizeY-bN;
+			uvs[a].y += 1-cellSizeY-deltaDisplayCellVer;
 		}
 		
 		m.uv = uvs;	

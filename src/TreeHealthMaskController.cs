@@ -76,9 +76,9 @@ public class TreeHealthMaskController : MonoBehaviour
 				{
 					// Example: 5 of 20 leaves gives 0.25 × 91 = 22.75 above startY; leavesRequired
 					// of 0 yields infinity or NaN.
-					float num = leafCount/leavesRequired;
+					float leafFraction = leafCount/leavesRequired;
 					
-					transform.localPosition = new Vector3(transform.localPosition.x,startY+(num*travelDistance),transform.localPosition.z);
+					transform.localPosition = new Vector3(transform.localPosition.x,startY+(leafFraction*travelDistance),transform.localPosition.z);
 				}
 				
 				leafCountPrev = leafCount;

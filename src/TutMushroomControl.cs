@@ -151,8 +151,8 @@ public class TutMushroomControl : MonoBehaviour
 				}
 			}
 			
-			float sampleWidth = (maxX - minX) / rayStep;
-			shadowAverage = shadowCounter / sampleWidth;
+			float sampleCount = (maxX - minX) / rayStep;
+			shadowAverage = shadowCounter / sampleCount;
 
 			// Any change in average shadow counts as a stage; shadowCounter is never reset, so
 			// later checks keep adding to it.
