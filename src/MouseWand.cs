@@ -17,7 +17,7 @@ public class MouseWand : MonoBehaviour
 	float halfWidth;
 	float halfHeight;
 
-	int numPrev;
+	int statePrev;
 
 	float offsetX;
 	float offsetY;
@@ -105,7 +105,7 @@ public class MouseWand : MonoBehaviour
 		halfHeight = Screen.height * 0.5f;
 
 		// Starts from the last index so the first pick can be any other state.
-		numPrev = wandStates.Length - 1;
+		statePrev = wandStates.Length - 1;
 
 		posParticlesDefault = particles.transform.localPosition;
 
@@ -231,24 +231,24 @@ public class MouseWand : MonoBehaviour
 	{
 		int length = wandStates.Length;
 		
-		int num = numPrev;
+		int state = statePrev;
 		
 		// Repeats until the index differs from the previous one; with only one state this never
 		// ends.
-		while(num == numPrev)
+		while(state == statePrev)
 		{
-			num = UnityEngine.Random.Range(0, length);
+			state = UnityEngine.Random.Range(0, length);
 			
-			if(num > length)
+			if(state > length)
 			{
-				num = length;
+				state = length;
 			}
 		}
 		
-		renderer.material.mainTexture = wandStates[num];
+		renderer.material.mainTexture = wandStates[state];
 
 
-		numPrev = num;
+		statePrev = state;
 
 
 		yield return new WaitForSeconds(0.03f);

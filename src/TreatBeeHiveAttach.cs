@@ -46,8 +46,8 @@ public class TreatBeeHiveAttach : TreatAttach
     private float speedMultiplierMax = 3;
     private float[] speedX;
     private float[] speedY;
-    private float[] radiansX;
-    private float[] radiansY;
+    private float[] sineX;
+    private float[] sineY;
     private float sin;
     private float radians;
     private bool moveIn;
@@ -87,8 +87,8 @@ public class TreatBeeHiveAttach : TreatAttach
         angleY = new float[beeArrayLength];
         speedX = new float[beeArrayLength];
         speedY = new float[beeArrayLength];
-        radiansX = new float[beeArrayLength];
-        radiansY = new float[beeArrayLength];
+        sineX = new float[beeArrayLength];
+        sineY = new float[beeArrayLength];
 
         // Pixel-based distances and speeds are scaled once here, so Start must run only once per
         // instance or they compound.
@@ -240,8 +240,8 @@ public class TreatBeeHiveAttach : TreatAttach
         {
             //Circle collider distance check.
             Vector2 a = new Vector2(transform.position.x, transform.position.y);
-            Vector3 temp = gesture.GetTouchToWordlPoint(0,false);
-            Vector2 b = new Vector2 (temp.x, temp.y);
+            Vector3 touchWorldPosition = gesture.GetTouchToWordlPoint(0,false);
+            Vector2 b = new Vector2 (touchWorldPosition.x, touchWorldPosition.y);
             // The touch is tested against the collider radius in 2D, ignoring z, so depth never
             // blocks a touch.
             float distance = Mathf.Abs(Vector2.Distance (a, b));
@@ -423,11 +423,11 @@ public class TreatBeeHiveAttach : TreatAttach
 
             // angleX and angleY hold radians, so with speed 3.3 one full cycle of about 6.28 takes
             // roughly 1.9 s at base speed.
-            radiansX[i] = sinRadians(angleX[i]);
-            radiansY[i] = sinRadians(angleY[i]);
+            sineX[i] = sinRadians(angleX[i]);
+            sineY[i] = sinRadians(angleY[i]);
             // Position is the entrance plus the scaled start offset plus a sine swing scaled by
             // the current range; z is left unchanged.
-            visualBees[i].transform.position = new Vector3 (hiveEntrance.position.x + startX[i] * percentageToStart + radiansX[i] * (flightRange[i] * flightRangeMultiplier), hiveEntrance.position.y + startY[i] * percentageToStart + radiansY[i] * (flightRange[i] * flightRangeMultiplier), visualBees[i].transform.position.z);
+            visualBees[i].transform.position = new Vector3 (hiveEntrance.position.x + startX[i] * percentageToStart + sineX[i] * (flightRange[i] * flightRangeMultiplier), hiveEntrance.position.y + startY[i] * percentageToStart + sineY[i] * (flightRange[i] * flightRangeMultiplier), visualBees[i].transform.position.z);
             angleX[i] += speedX[i] * speedMultiplier * Time.deltaTime;
             angleY[i] += speedY[i] * speedMultiplier * Time.deltaTime;
         }
@@ -483,14 +483,13 @@ public class TreatBeeHiveAttach : TreatAttach
         return sin;
     }
 
-    private void StartBees(bool PlaySound = false)
+    private void StartBees(bool silent = false)
     {
         excitedTimer = 0;
         beesExcited = true;
-        if(!PlaySound && !ManagerValues.soundsMuted)
+        if(!silent && !ManagerValues.soundsMuted)
         {
-            // The parameter name reads inverted: with the default false the buzz does play, unless
-            // sound is muted.
+            // With the default false the buzz plays, unless sound is muted.
             beesBuzzing = AudioController.Play("BeesBuzzing");
             // The clip's starting volume becomes the fade-in ceiling.
             buzzVolumeMax = beesBuzzing.volume;
