@@ -1192,7 +1192,7 @@ public class BranchAttach : GamePieceAttach
 					{
 						shadowsAlpha = shadowsFinishAlpha;
 					}
-					shadowsQueueAlpha -= 0.01f;
+					shadowsQueueAlpha -= shadowsQueueStep;
 					if (shadowsQueueAlpha <= 0f)
 					{
 						shadowsQueueAlpha = 0f;
