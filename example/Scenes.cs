@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Builds, in code, the scenes the game's jobs need, in place of Unity's scene files: only the
+/// Builds, in code, the scenes the game needs, in place of Unity's scene files: only the
 /// objects and the field values the scripts read (the inspector's part). Art is a blank
 /// placeholder texture. The screen is 960 x 600 and the camera looks along +z from z = -1000,
 /// 1 world unit = 1 pixel; a smaller z is nearer the camera.

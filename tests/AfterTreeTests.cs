@@ -7,7 +7,7 @@ using Xunit;
 /// F9 screenshot.</summary>
 public class AfterTreeTests : Game
 {
-	#region Jobs
+	#region Scenarios
 	[Fact]
 	public void TreatRewardLobsToItsPlaceAndItsButtonLoadsTheNextLevel()
 	{
@@ -158,6 +158,5 @@ public class AfterTreeTests : Game
 		return Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : new string[0];
 	}
 
-	/// <summary>Drops each current piece where it fits until the tree is finished.</summary>
 	#endregion
 }

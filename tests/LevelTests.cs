@@ -7,7 +7,7 @@ using Xunit;
 /// the attach rules the pieces follow.</summary>
 public class LevelTests : Game
 {
-	#region Jobs
+	#region Scenarios
 	[Fact]
 	public void PiecesFromTheQueueBuildTheTreeUntilItIsFinishedAndSaved()
 	{

@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 /// shaded to death with the camera's zoom and the retry, touching plants and mushrooms.</summary>
 public class ShadeTests : Game
 {
-	#region Jobs
+	#region Scenarios
 	[Fact]
 	public void APieceOverAPlantDarkensItsSunIconAndShakesIt()
 	{

@@ -6,7 +6,7 @@ using Xunit;
 /// how the placed wildlife reacts.</summary>
 public class TreatTests : Game
 {
-	#region Jobs
+	#region Scenarios
 	[Fact]
 	public void ATreatInTheFirstSlotIsPlacedCountedAndChecksItsShade()
 	{

@@ -13,7 +13,7 @@ public class TutorialTests : Game
 		ManagerValues.tutorialBranchSelected = ManagerValues.tutorialBranchPlaced = ManagerValues.gamePaused = false;
 	}
 
-	#region Jobs
+	#region Scenarios
 	[Fact]
 	public void FirstTreeGuidesTheLimbBranchAndStickThenTheExtensionAndTheHealthIcon()
 	{
